@@ -1,0 +1,12 @@
+namespace Garribex.MilliK
+{
+    /// <summary>
+    /// States of a setpoint run.
+    /// </summary>
+    public enum SetpointStatus
+    {
+        Started,
+        Update,
+        Stopped
+    }
+}
