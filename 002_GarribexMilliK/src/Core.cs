@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Resources;
 using System.Runtime.InteropServices;
 using Garribex.MilliK;
-using Garribex.MilliK.Talk;
 using Garribex.MilliK.Instrument;
 using Garribex.MilliK.Events;
 using Garribex.MilliK.Update;

@@ -40,7 +40,7 @@ namespace Garribex.MilliK
     {
       get
       {
-        string folder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+        string folder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
         return folder;
       }
     }

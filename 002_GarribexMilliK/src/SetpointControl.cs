@@ -68,7 +68,7 @@ namespace Garribex.MilliK
             get
             {
                 if (!this.running)
-                    this.indicatorTemperature = SerialInterface.Instance.Bath.ReadTemperature(CalibrationBath.BathController.Indicator);
+                    this.indicatorTemperature = SerialInterface.Instance.Bath.ReadTemperature(CalibrationBath.BathController.Monitor);
                 return this.indicatorTemperature;
             }
         }
@@ -107,7 +107,7 @@ namespace Garribex.MilliK
             CalibrationBath bath = SerialInterface.Instance.Bath;
             this.currentSetpoint = bath.GetSetpointTemperature();
             this.controllerTemperature = bath.ReadTemperature(CalibrationBath.BathController.Controller);
-            this.indicatorTemperature = bath.ReadTemperature(CalibrationBath.BathController.Indicator);
+            this.indicatorTemperature = bath.ReadTemperature(CalibrationBath.BathController.Monitor);
 
             while (!this.stopping)
             {
@@ -144,7 +144,7 @@ namespace Garribex.MilliK
                 }
 
                 this.controllerTemperature = bath.ReadTemperature(CalibrationBath.BathController.Controller);
-                this.indicatorTemperature = bath.ReadTemperature(CalibrationBath.BathController.Indicator);
+                this.indicatorTemperature = bath.ReadTemperature(CalibrationBath.BathController.Monitor);
                 this.currentSetpoint = bath.GetSetpointTemperature();
                 // Polls faster right after a setpoint change.
                 Thread.Sleep(setpointChanged ? 500 : 1000);

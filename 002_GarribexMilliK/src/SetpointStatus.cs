@@ -7,6 +7,8 @@ namespace Garribex.MilliK
     {
         Started,
         Update,
+        Executing,
+        Finishing,
         Stopped
     }
 }

@@ -414,7 +414,7 @@ namespace Garribex.MilliK
 			if(text.Length<minSize)
 			{
 				// The dialog stays open after the warning so the user can keep typing.
-				WarningDialog.Show(string.Format(tr("Minimum size of field is {0} characters"),minSize),tr("Error"),WarningDialogButtons.Ok,WarningDialogIcon.Error,Localisation.Instance.strings);
+				WarningDialog.Show(string.Format(tr("Minimum size of field is {0} characters"),minSize),tr("Error"),WarningDialogButtons.OK,WarningDialogIcon.Error,Localisation.Instance.strings);
 				return;
 			}
 			DialogResult=DialogResult.OK;
@@ -567,7 +567,7 @@ namespace Garribex.MilliK
 			// The limit is checked before appending. With maxSize 5 and five characters already
 			// typed, a sixth key shows the warning and returns false, whatever the key is.
 			if (maxSize > 0 && Text.Length >= maxSize) {
-				WarningDialog.Show(string.Format(tr("Maximium size of field is {0} characters"),maxSize),tr("Error"),WarningDialogButtons.Ok,WarningDialogIcon.Error,Localisation.Instance.strings);
+				WarningDialog.Show(string.Format(tr("Maximium size of field is {0} characters"),maxSize),tr("Error"),WarningDialogButtons.OK,WarningDialogIcon.Error,Localisation.Instance.strings);
 				return false;
 			}
 			switch (keyCode) {

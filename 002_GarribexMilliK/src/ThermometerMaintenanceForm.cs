@@ -494,7 +494,7 @@ namespace Garribex.MilliK
 							// Pressing F4 here needs a thermometer, which RemoveThermometer sets
 							// before it enters Remove mode.
 							if (WarningDialog.Show(tr("Are you sure you want to remove thermometer") + " " + thermometer.Name, tr("Please Confirm"),
-								WarningDialogButtons.Cancel, WarningDialogIcon.Question, Localisation.Instance.strings) == DialogResult.Yes)
+								WarningDialogButtons.YesNo, WarningDialogIcon.Question, Localisation.Instance.strings) == DialogResult.Yes)
 							{
 								configuration.Thermometers.Remove(thermometer.Name);
 							}

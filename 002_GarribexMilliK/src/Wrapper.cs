@@ -774,7 +774,7 @@ namespace Garribex.MilliK
         {
             // Builds the full path from the executing assembly's folder, so the library is found
             // beside the application.
-            string path = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase.ToString(System.Globalization.CultureInfo.InvariantCulture)) + "\\MeasurementSystem.dll";
+            string path = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\MeasurementSystem.dll";
 
             // The handle is kept only for FreeLibrary; a failed load leaves it as IntPtr.Zero.
             libraryHandle = LoadLibrary(path);

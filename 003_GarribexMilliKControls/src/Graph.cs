@@ -393,8 +393,8 @@ namespace Garribex.MilliKControls
                         points.Add(point);
                     }
                 }
-                // DrawLines needs at least two points; a single non-NaN point would throw here.
-                if (points.Count > 0)
+                // DrawLines needs at least two points.
+                if (points.Count > 1)
                 {
                     pe.Graphics.DrawLines(plotPen, points.ToArray());
                 }

@@ -234,7 +234,7 @@ namespace Garribex.MilliK.Dialogs
     /// <summary>
     /// Gets the action
     /// </summary>
-    public Events.OverwriteAction Action
+    public Garribex.MilliK.Events.OverwriteAction Action
     {
       get { return this.action; }
     }
@@ -263,10 +263,10 @@ namespace Garribex.MilliK.Dialogs
     {
       switch (e.Index)
       {
-        case 0: this.action = Events.OverwriteAction.OverwriteNone; break;
-        case 1: this.action = Events.OverwriteAction.NoOverwriteOnce; break;
-        case 2: this.action = Events.OverwriteAction.OverwriteOnce; break;
-        case 3: this.action = Events.OverwriteAction.OverwriteAll; break;
+        case 0: this.action = Garribex.MilliK.Events.OverwriteAction.OverwriteNone; break;
+        case 1: this.action = Garribex.MilliK.Events.OverwriteAction.NoOverwriteOnce; break;
+        case 2: this.action = Garribex.MilliK.Events.OverwriteAction.OverwriteOnce; break;
+        case 3: this.action = Garribex.MilliK.Events.OverwriteAction.OverwriteAll; break;
       }
       DialogResult = DialogResult.OK;
       Close();
@@ -308,7 +308,7 @@ namespace Garribex.MilliK.Dialogs
     #endregion
 
     #region Private data
-    private Events.OverwriteAction action;
+    private Garribex.MilliK.Events.OverwriteAction action;
     #endregion
   }
 }

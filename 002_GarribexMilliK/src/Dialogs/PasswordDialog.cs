@@ -1,4 +1,3 @@
-using Garribex.MilliK.Dialog;
 using System.Windows.Forms;
 using Garribex.MilliKControls;
 
@@ -81,10 +80,10 @@ namespace Garribex.MilliK.Dialogs
                             switch (passwordType)
                             {
                                 case PasswordType.User:
-                                    passwordEntered = Wrapper.ValidatePassword(dlg.Text, Garribex.MilliK.Instrument.PasswordType.User);
+                                    passwordEntered = Wrapper.ValidatePassword(dlg.Text, '\0');
                                     break;
                                 case PasswordType.Calibration:
-                                    passwordEntered = Wrapper.ValidatePassword(dlg.Text, Garribex.MilliK.Instrument.PasswordType.Calibration);
+                                    passwordEntered = Wrapper.ValidatePassword(dlg.Text, '\u0001');
                                     break;
                             }
 

@@ -123,7 +123,7 @@ namespace Garribex.MilliK.Forms
             this.selectionMenu.NextSelectionMenu = ((Garribex.MilliKControls.SelectionMenu)(null));
             this.selectionMenu.PreviousSelectionMenu = ((Garribex.MilliKControls.SelectionMenu)(null));
             this.selectionMenu.SelectedItem = "";
-            this.selectionMenu.SelectedSide = Garribex.MilliKControls.SelectionSide.Right;
+            this.selectionMenu.SelectedSide = 1;
             this.selectionMenu.Size = new System.Drawing.Size(266, 128);
             this.selectionMenu.TabIndex = 0;
             this.selectionMenu.Text = "selectionMenu1";

@@ -208,7 +208,7 @@ namespace Garribex.MilliK.Forms
         {
             if (!DeviceDetails.IsUSBPresent)
             {
-                Garribex.MilliKControls.WarningDialog.Show(tr("No USB flash drive found"), tr("Backup Failed"), Garribex.MilliKControls.WarningDialogButtons.Ok, Garribex.MilliKControls.WarningDialogIcon.Error, Localisation.Instance.strings);
+                Garribex.MilliKControls.WarningDialog.Show(tr("No USB flash drive found"), tr("Backup Failed"), Garribex.MilliKControls.WarningDialogButtons.OK, Garribex.MilliKControls.WarningDialogIcon.Error, Localisation.Instance.strings);
                 return;
             }
             bool backup = false;
@@ -226,7 +226,7 @@ namespace Garribex.MilliK.Forms
             if (backup)
             {
                 Configuration.Instance.BackupThermometers(DeviceDetails.ThermometerBackupPath);
-                Garribex.MilliKControls.WarningDialog.Show(tr("Thermometers were backed up successfully"), tr("Backup Complete"), Garribex.MilliKControls.WarningDialogButtons.Ok, Garribex.MilliKControls.WarningDialogIcon.Information, Localisation.Instance.strings);
+                Garribex.MilliKControls.WarningDialog.Show(tr("Thermometers were backed up successfully"), tr("Backup Complete"), Garribex.MilliKControls.WarningDialogButtons.OK, Garribex.MilliKControls.WarningDialogIcon.Information, Localisation.Instance.strings);
             }
         }
 
@@ -234,12 +234,12 @@ namespace Garribex.MilliK.Forms
         {
             if (!DeviceDetails.IsUSBPresent)
             {
-                Garribex.MilliKControls.WarningDialog.Show(tr("No USB flash drive found"), tr("Load Failed"), Garribex.MilliKControls.WarningDialogButtons.Ok, Garribex.MilliKControls.WarningDialogIcon.Error, Localisation.Instance.strings);
+                Garribex.MilliKControls.WarningDialog.Show(tr("No USB flash drive found"), tr("Load Failed"), Garribex.MilliKControls.WarningDialogButtons.OK, Garribex.MilliKControls.WarningDialogIcon.Error, Localisation.Instance.strings);
                 return;
             }
             if (!File.Exists(DeviceDetails.ThermometerBackupPath))
             {
-                Garribex.MilliKControls.WarningDialog.Show(tr("No backup file is present on the drive."), tr("Load Failed"), Garribex.MilliKControls.WarningDialogButtons.Ok, Garribex.MilliKControls.WarningDialogIcon.Question, Localisation.Instance.strings);
+                Garribex.MilliKControls.WarningDialog.Show(tr("No backup file is present on the drive."), tr("Load Failed"), Garribex.MilliKControls.WarningDialogButtons.OK, Garribex.MilliKControls.WarningDialogIcon.Question, Localisation.Instance.strings);
                 return;
             }
             restorePasswordProvided = false;
@@ -259,7 +259,7 @@ namespace Garribex.MilliK.Forms
                 message = string.Format(tr("{0} thermometers were loaded"), restoredCount);
             }
 
-            Garribex.MilliKControls.WarningDialog.Show(message, tr("Load Complete"), Garribex.MilliKControls.WarningDialogButtons.Ok, Garribex.MilliKControls.WarningDialogIcon.Information, Localisation.Instance.strings);
+            Garribex.MilliKControls.WarningDialog.Show(message, tr("Load Complete"), Garribex.MilliKControls.WarningDialogButtons.OK, Garribex.MilliKControls.WarningDialogIcon.Information, Localisation.Instance.strings);
             Configuration.Instance.DuplicateEntry -= OnLoadingDuplicate;
         }
 
@@ -313,7 +313,7 @@ namespace Garribex.MilliK.Forms
         public void UpdateSoftware()
         {
             bool launching = false;
-            string localLoader = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\MilliKLoader.exe";
+            string localLoader = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\MilliKLoader.exe";
             if (DeviceDetails.IsUSBPresent)
             {
                 string updateLoader = DeviceDetails.USBFolder + "\\MilliKLoader.exe";
@@ -328,23 +328,23 @@ namespace Garribex.MilliK.Forms
                             return;
                         }
                         launching = true;
-                        string backupLoader = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\MilliKLoader.bak";
+                        string backupLoader = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\MilliKLoader.bak";
                         File.Delete(backupLoader);
                         File.Move(localLoader, backupLoader);
                         File.Copy(updateLoader, localLoader, true);
-                        Garribex.MilliKControls.WarningDialog.Show(string.Format(tr("Updated software loader to version {0}.{1}.{2}"), updateVersion.Major, updateVersion.Minor, updateVersion.Build), tr("Update Software"), Garribex.MilliKControls.WarningDialogButtons.Ok, Garribex.MilliKControls.WarningDialogIcon.Information, Localisation.Instance.strings);
+                        Garribex.MilliKControls.WarningDialog.Show(string.Format(tr("Updated software loader to version {0}.{1}.{2}"), updateVersion.Major, updateVersion.Minor, updateVersion.Build), tr("Update Software"), Garribex.MilliKControls.WarningDialogButtons.OK, Garribex.MilliKControls.WarningDialogIcon.Information, Localisation.Instance.strings);
                     }
                 }
             }
             else
             {
-                Garribex.MilliKControls.WarningDialog.Show(tr("No USB flash drive found"), tr("Launch Error"), Garribex.MilliKControls.WarningDialogButtons.Ok, Garribex.MilliKControls.WarningDialogIcon.Error, Localisation.Instance.strings);
+                Garribex.MilliKControls.WarningDialog.Show(tr("No USB flash drive found"), tr("Launch Error"), Garribex.MilliKControls.WarningDialogButtons.OK, Garribex.MilliKControls.WarningDialogIcon.Error, Localisation.Instance.strings);
                 return;
             }
 
             if (!File.Exists(localLoader))
             {
-                Garribex.MilliKControls.WarningDialog.Show(tr("Unable to launch software updater") + "\r\n" + string.Format(tr("Unable to find {0}"), localLoader), tr("Launch Error"), Garribex.MilliKControls.WarningDialogButtons.Ok, Garribex.MilliKControls.WarningDialogIcon.Warning, Localisation.Instance.strings);
+                Garribex.MilliKControls.WarningDialog.Show(tr("Unable to launch software updater") + "\r\n" + string.Format(tr("Unable to find {0}"), localLoader), tr("Launch Error"), Garribex.MilliKControls.WarningDialogButtons.OK, Garribex.MilliKControls.WarningDialogIcon.Warning, Localisation.Instance.strings);
                 return;
             }
 
@@ -391,7 +391,7 @@ namespace Garribex.MilliK.Forms
             }
             catch
             {
-                Garribex.MilliKControls.WarningDialog.Show(tr("Unable to launch software updater"), tr("Launch Error"), Garribex.MilliKControls.WarningDialogButtons.Ok, Garribex.MilliKControls.WarningDialogIcon.Warning, Localisation.Instance.strings);
+                Garribex.MilliKControls.WarningDialog.Show(tr("Unable to launch software updater"), tr("Launch Error"), Garribex.MilliKControls.WarningDialogButtons.OK, Garribex.MilliKControls.WarningDialogIcon.Warning, Localisation.Instance.strings);
                 return;
             }
 

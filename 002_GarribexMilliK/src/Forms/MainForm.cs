@@ -65,7 +65,7 @@ namespace Garribex.MilliK.Forms
                 WarningDialog.Show(
                     this.tr("Incompatible version of the MeasurementSystem.dll file. Check that you have put the correct version on the USB drive and try again."),
                     this.tr("Communications Error"),
-                    WarningDialogButtons.Ok,
+                    WarningDialogButtons.OK,
                     WarningDialogIcon.Error,
                     Localisation.Instance.strings);
 
@@ -95,7 +95,7 @@ namespace Garribex.MilliK.Forms
                     WarningDialog.Show(
                         this.tr("Unable to open communications with the measurement system."),
                         this.tr("Communications Error"),
-                        WarningDialogButtons.Ok,
+                        WarningDialogButtons.OK,
                         WarningDialogIcon.Error,
                         Localisation.Instance.strings);
                     this.Close();
@@ -134,7 +134,7 @@ namespace Garribex.MilliK.Forms
                 WarningDialog.Show(
                     message.ToString(),
                     this.tr("Finding MillisKanners"),
-                    WarningDialogButtons.Ok,
+                    WarningDialogButtons.OK,
                     WarningDialogIcon.Error,
                     Localisation.Instance.strings);
             }
@@ -259,7 +259,7 @@ namespace Garribex.MilliK.Forms
             string message = string.Format(
                 this.tr("MillisKanner not responding (channel {0}).  Please check serial connection before trying again."),
                 eventArgs.ChannelNumber);
-            WarningDialog.Show(message, this.tr("Read Error"), WarningDialogButtons.Ok, WarningDialogIcon.Error, Localisation.Instance.strings);
+            WarningDialog.Show(message, this.tr("Read Error"), WarningDialogButtons.OK, WarningDialogIcon.Error, Localisation.Instance.strings);
 
             Wrapper.MilliskannerFind();
         }
@@ -278,6 +278,8 @@ namespace Garribex.MilliK.Forms
             switch (e.Status)
             {
                 case SetpointStatus.Started:
+                case SetpointStatus.Executing:
+                case SetpointStatus.Finishing:
                     this.setpointStatus = string.Format(
                         this.tr("Step {0} of {1} for {2} min  at {3}°C"),
                         e.Step,
@@ -336,7 +338,7 @@ namespace Garribex.MilliK.Forms
                     WarningDialog.Show(
                         this.tr("Instrument configuration and settings cannot be changed whilst logging"),
                         this.tr("Invalid Selection"),
-                        WarningDialogButtons.Ok,
+                        WarningDialogButtons.OK,
                         WarningDialogIcon.Error,
                         Localisation.Instance.strings);
                     return;
@@ -668,7 +670,7 @@ namespace Garribex.MilliK.Forms
                     WarningDialog.Show(
                         message,
                         this.tr("Calibration Due"),
-                        WarningDialogButtons.Ok,
+                        WarningDialogButtons.OK,
                         WarningDialogIcon.Warning,
                         Localisation.Instance.strings);
 
@@ -809,7 +811,7 @@ namespace Garribex.MilliK.Forms
                         WarningDialog.Show(
                             message,
                             this.tr("Error Saving Log"),
-                            WarningDialogButtons.Ok,
+                            WarningDialogButtons.OK,
                             WarningDialogIcon.Error,
                             Localisation.Instance.strings);
 
@@ -895,7 +897,7 @@ namespace Garribex.MilliK.Forms
                     WarningDialog.Show(
                         warning,
                         this.tr("Channel Range Error"),
-                        WarningDialogButtons.Ok,
+                        WarningDialogButtons.OK,
                         WarningDialogIcon.Error,
                         Localisation.Instance.strings);
 
@@ -923,7 +925,7 @@ namespace Garribex.MilliK.Forms
                     WarningDialog.Show(
                         warning,
                         this.tr("Channel Range Warning"),
-                        WarningDialogButtons.Ok,
+                        WarningDialogButtons.OK,
                         WarningDialogIcon.Error,
                         Localisation.Instance.strings);
 
@@ -1122,7 +1124,7 @@ namespace Garribex.MilliK.Forms
                 WarningDialog.Show(
                     this.tr("Could not create log file"),
                     this.tr("Save Aborted"),
-                    WarningDialogButtons.Ok,
+                    WarningDialogButtons.OK,
                     WarningDialogIcon.Information,
                     Localisation.Instance.strings);
             }

@@ -186,7 +186,7 @@ namespace Garribex.MilliK.Forms
 			case 3: 
 				if (!DeviceDetails.IsUSBPresent)
 				{
-					WarningDialog.Show(tr("No USB flash drive found"), tr("Could not continue"), WarningDialogButtons.Ok, WarningDialogIcon.Warning, Localisation.Instance.strings);
+					WarningDialog.Show(tr("No USB flash drive found"), tr("Could not continue"), WarningDialogButtons.OK, WarningDialogIcon.Warning, Localisation.Instance.strings);
 					return; 
 				}
 				else
@@ -222,7 +222,7 @@ namespace Garribex.MilliK.Forms
 		{
 			if (!DeviceDetails.IsUSBPresent)
 			{
-				WarningDialog.Show(tr("No USB flash drive found"), tr("Backup Failed"), WarningDialogButtons.Ok, WarningDialogIcon.Warning,  Localisation.Instance.strings);
+				WarningDialog.Show(tr("No USB flash drive found"), tr("Backup Failed"), WarningDialogButtons.OK, WarningDialogIcon.Warning,  Localisation.Instance.strings);
 				return;
 			}
 
@@ -237,7 +237,7 @@ namespace Garribex.MilliK.Forms
 				}
 				catch
 				{
-					WarningDialog.Show(tr("Could not create folder for backup"), tr("Backup Failed"), WarningDialogButtons.Ok, WarningDialogIcon.Warning,  Localisation.Instance.strings);
+					WarningDialog.Show(tr("Could not create folder for backup"), tr("Backup Failed"), WarningDialogButtons.OK, WarningDialogIcon.Warning,  Localisation.Instance.strings);
 					return;
 				}
 			}
@@ -246,7 +246,7 @@ namespace Garribex.MilliK.Forms
 			string[] sourceFiles = System.IO.Directory.GetFiles(DeviceDetails.LogFileFolder, "*.csv");
 			if (sourceFiles.Length == 0)
 			{
-				WarningDialog.Show(tr("No files were found to backup"), tr("Backup Failed"), WarningDialogButtons.Ok, WarningDialogIcon.Information,  Localisation.Instance.strings);
+				WarningDialog.Show(tr("No files were found to backup"), tr("Backup Failed"), WarningDialogButtons.OK, WarningDialogIcon.Information,  Localisation.Instance.strings);
 				return;
 			}
 
@@ -356,7 +356,7 @@ namespace Garribex.MilliK.Forms
 				string s1 = String.Format(tr("{0} files were copied"), copyCounter);
 				string s2 = tr("Destination: ") + destName;
 				string message = s1 + "\r\n" + s2;
-				WarningDialog.Show(message, tr("Backup Complete"), WarningDialogButtons.Ok, WarningDialogIcon.Controller,  Localisation.Instance.strings);
+				WarningDialog.Show(message, tr("Backup Complete"), WarningDialogButtons.OK, WarningDialogIcon.Information,  Localisation.Instance.strings);
 			}
 		}
 
@@ -365,7 +365,7 @@ namespace Garribex.MilliK.Forms
 			string[] sourceFiles = System.IO.Directory.GetFiles(DeviceDetails.LogFileFolder, "*.csv");
 			if (sourceFiles.Length == 0)
 			{
-				WarningDialog.Show(tr("There were no files found to clear"), tr("Clear Failed"), WarningDialogButtons.Ok, WarningDialogIcon.Information,  Localisation.Instance.strings);
+				WarningDialog.Show(tr("There were no files found to clear"), tr("Clear Failed"), WarningDialogButtons.OK, WarningDialogIcon.Information,  Localisation.Instance.strings);
 				return;
 			}
 
@@ -391,7 +391,7 @@ namespace Garribex.MilliK.Forms
 					catch {}
 
 					// tell the user about it
-					WarningDialog.Show(String.Format(tr("{0} files were removed"), n), tr("Clear Complete"), WarningDialogButtons.Ok, WarningDialogIcon.Controller,  Localisation.Instance.strings);
+					WarningDialog.Show(String.Format(tr("{0} files were removed"), n), tr("Clear Complete"), WarningDialogButtons.OK, WarningDialogIcon.Information,  Localisation.Instance.strings);
 				}
 			}
 		}
@@ -422,7 +422,7 @@ namespace Garribex.MilliK.Forms
 
 				if (sourceFiles.Length == 0)
 				{
-					WarningDialog.Show(tr("There were no files found to review"), tr("Could not continue"), WarningDialogButtons.Ok, WarningDialogIcon.Information,  Localisation.Instance.strings);
+					WarningDialog.Show(tr("There were no files found to review"), tr("Could not continue"), WarningDialogButtons.OK, WarningDialogIcon.Information,  Localisation.Instance.strings);
 					return null;
 				}
 
@@ -451,7 +451,7 @@ namespace Garribex.MilliK.Forms
 			{
 				// Any file system error while listing, such as a missing folder, is shown to the
 				// user and treated as no selection.
-				WarningDialog.Show(ex.Message, tr("There were no files found to review"), WarningDialogButtons.Ok, WarningDialogIcon.Information,  Localisation.Instance.strings);
+				WarningDialog.Show(ex.Message, tr("There were no files found to review"), WarningDialogButtons.OK, WarningDialogIcon.Information,  Localisation.Instance.strings);
 				return null;
 			}
 		}
@@ -464,7 +464,7 @@ namespace Garribex.MilliK.Forms
 			{
 				// The reader's error text is passed through tr so known messages are shown
 				// localised.
-				WarningDialog.Show(tr(errorMessage), tr("Could not open log file"), WarningDialogButtons.Ok, WarningDialogIcon.Information, Localisation.Instance.strings);
+				WarningDialog.Show(tr(errorMessage), tr("Could not open log file"), WarningDialogButtons.OK, WarningDialogIcon.Information, Localisation.Instance.strings);
 				return null;
 			}
 			return logData;

@@ -296,7 +296,7 @@ public partial class MultiPanel : UserControl, IDataPanel
                 // A local setpoint profile runs only while saving. It is started here and stopped
                 // in the else branch below.
                 var profile = Configuration.Instance.SetpointProfile;
-                if (profile != null && profile.Start == SetpointProfileType.Local)
+                if (profile != null && profile.Start == SetpointTemperatureStart.ZeroMinutes)
                 {
                         SetpointControl.Instance.Start(profile);
                         WarningDialog.Show(tr("A setpoint profile has been started"), tr("Please Note"), WarningDialogButtons.OK,
@@ -308,7 +308,7 @@ public partial class MultiPanel : UserControl, IDataPanel
         {
             StopSave?.Invoke(this, new EventArgs());
             var profile = Configuration.Instance.SetpointProfile;
-            if (profile != null && profile.Start == SetpointProfileType.Local)
+            if (profile != null && profile.Start == SetpointTemperatureStart.ZeroMinutes)
             {
                 SetpointControl.Instance.Stop();
             }

@@ -293,7 +293,7 @@ namespace Garribex.MilliK.Forms
         {
             // The user is told that new settings apply only from the next power-up.
             WarningDialog.Show(tr("The new IP settings will be used when milliK is next turned on. Cycle the power if you want the changes to take effect now."),
-                tr("Network Settings"), WarningDialogButtons.OK, WarningDialogIcon.Info, Localisation.Instance.strings);
+                tr("Network Settings"), WarningDialogButtons.OK, WarningDialogIcon.Information, Localisation.Instance.strings);
 
             this.EndEdit();
             this.DialogResult = DialogResult.OK;

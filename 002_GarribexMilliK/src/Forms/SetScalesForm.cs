@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 
 using Garribex.MilliKControls;
-using Garribex.MilliKControls.Graph;
+using static Garribex.MilliKControls.Graph;
 
 
 namespace Garribex.MilliK.Forms
@@ -579,13 +579,13 @@ namespace Garribex.MilliK.Forms
 
                 if (minimum == maximum)
                 {
-                    WarningDialog.Show(tr("The minimum and maximum can not be the same"), tr("Input Error"), WarningDialogButtons.MONumeric, WarningDialogIcon.Warning, Localisation.Instance.strings);
+                    WarningDialog.Show(tr("The minimum and maximum can not be the same"), tr("Input Error"), WarningDialogButtons.OK, WarningDialogIcon.Warning, Localisation.Instance.strings);
                     return false;
                 }
 
                 if (minimum >= maximum)
                 {
-                    WarningDialog.Show(tr("The minimum can not be greater than the maximum"), tr("Input Error"), WarningDialogButtons.MONumeric, WarningDialogIcon.Warning, Localisation.Instance.strings);
+                    WarningDialog.Show(tr("The minimum can not be greater than the maximum"), tr("Input Error"), WarningDialogButtons.OK, WarningDialogIcon.Warning, Localisation.Instance.strings);
                     return false;
                 }
             }

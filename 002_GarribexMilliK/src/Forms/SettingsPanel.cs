@@ -700,14 +700,14 @@ namespace Garribex.MilliK.Forms
             Configuration cfg = Configuration.Instance;
             Channel ch = cfg.ConfigurableChannels[_channelIndex];
 
-            // Only PRTs have a selectable range. It toggles between the 460 and 25.5 ranges and
+            // Only PRTs have a selectable range. It toggles between the 115 and 460 ranges and
             // ignores the direction of the step.
             if (ch.Thermometer.Type != ThermometerType.PRT)
             {
                 return;
             }
 
-            ch.PrtRange = ch.PrtRange == PrtRange.Range460 ? PrtRange.Range25_5 : PrtRange.Range460;
+            ch.PrtRange = ch.PrtRange == PrtRange.Range460 ? PrtRange.Range115 : PrtRange.Range460;
 
             settingsMenu.Items[index] = ch.RangeText;
             settingsMenu.UpdateItem(index);
@@ -1048,7 +1048,7 @@ namespace Garribex.MilliK.Forms
                     }
                     return;
                 }
-                else if (setpoint.Profile.Start == SetpointTemperatureStart.WhenStartIsPressed)
+                else if (setpoint.Profile.Start == SetpointTemperatureStart.ZeroMinutes)
                 {
                     string question = tr("A setpoint profile is already running via the log") + "\r\n" + tr("To stop this stop the log");
                     WarningDialog.Show(question, tr("Cannot change profile"), WarningDialogButtons.OK, WarningDialogIcon.Warning, Localisation.Instance.strings);
@@ -1089,14 +1089,14 @@ namespace Garribex.MilliK.Forms
                     {
                         string warning = tr("Setpoint profile will be started immediately");
                         WarningDialog.Show(warning, tr("Please Note"), WarningDialogButtons.OK,
-                            WarningDialogIcon.Info, Localisation.Instance.strings);
+                            WarningDialogIcon.Information, Localisation.Instance.strings);
                         setpoint.Start(config);
                     }
-                    if (config.Start == SetpointTemperatureStart.WhenStartIsPressed)
+                    if (config.Start == SetpointTemperatureStart.ZeroMinutes)
                     {
                         string warning = tr("Setpoint profile will be started as soon a 'start save' is selected");
                         WarningDialog.Show(warning, tr("Please Note"), WarningDialogButtons.OK,
-                            WarningDialogIcon.Info, Localisation.Instance.strings);
+                            WarningDialogIcon.Information, Localisation.Instance.strings);
                     }
                 }
                 // The menu is rebuilt so the Setpoint Temp row shows the newly chosen profile

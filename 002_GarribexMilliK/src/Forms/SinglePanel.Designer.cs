@@ -151,7 +151,7 @@ namespace Garribex.MilliK.Forms
             this.graph.Dock = System.Windows.Forms.DockStyle.Fill;
             this.graph.Enabled = false;
             this.graph.Font = new System.Drawing.Font("Arial", 12F, System.Drawing.FontStyle.Regular);
-            this.graph.GraphScaleType = Garribex.MilliKControls.Graph.ScaleType.Auto;
+            this.graph.GraphScaleType = Garribex.MilliKControls.Graph.ScaleType.Automatic;
             this.graph.GraphXScale = 10;
             this.graph.GraphYScaleMaximum = 0D;
             this.graph.GraphYScaleMinimum = 0D;

@@ -218,9 +218,9 @@ namespace Garribex.MilliK.Forms
                             channelSelectionButton.Focus();
 
                             SetpointTemperatureProfile profile = Configuration.Instance.SetpointProfile;
-                            // Only a profile set to start immediately is tied to saving. Stopping
+                            // Only a profile set to start on save ("On Save") is tied to saving. Stopping
                             // a save stops only this kind of profile.
-                            if (profile != null && profile.Start == ProfileStart.Immediately)
+                            if (profile != null && profile.Start == SetpointTemperatureStart.ZeroMinutes)
                             {
                                 SetpointControl.Instance.Start(profile);
                                 WarningDialog.Show(tr("A setpoint profile has been started"), tr("Please Note"), 
@@ -238,7 +238,7 @@ namespace Garribex.MilliK.Forms
                 {
                     StopSave(this, new EventArgs());
                     SetpointTemperatureProfile profile = Configuration.Instance.SetpointProfile;
-                    if (profile != null && profile.Start == ProfileStart.Immediately)
+                    if (profile != null && profile.Start == SetpointTemperatureStart.ZeroMinutes)
                     {
                         SetpointControl.Instance.Stop();
                     }

@@ -4,8 +4,6 @@ using System.Text;
 using System.Xml;
 using Garribex.MilliK.Conversion;
 using Garribex.MilliK.Calculation;
-using Garribex.MilliK.Instrument.Controls;
-using Garribex.MilliK.Support;
 using System.Linq;
 
 namespace Garribex.MilliK.Instrument

@@ -6,7 +6,7 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 using Garribex.MilliKControls;
-using Garribex.MilliKControls.Graph;
+using static Garribex.MilliKControls.Graph;
 using Garribex.MilliK.Conversion;
 using Garribex.MilliK.Events;
 

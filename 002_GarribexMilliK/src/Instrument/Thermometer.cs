@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using Garribex.MilliK.Instrument;
-using Garribex.MilliK.Communication;
 using Garribex.MilliK.Conversion;
 
 namespace Garribex.MilliK.Instrument

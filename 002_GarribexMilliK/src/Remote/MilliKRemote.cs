@@ -1,5 +1,4 @@
 using Garribex.MilliK;
-using Garribex.MilliK.Communication;
 using Garribex.MilliK.Remote;
 
 namespace Garribex.MilliK.Remote

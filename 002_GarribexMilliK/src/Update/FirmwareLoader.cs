@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Reflection;
 using Garribex.MilliK;
-using Garribex.MilliK.Talk;
 using Garribex.MilliK.Instrument;
 using Garribex.MilliKControls;
 
@@ -24,7 +23,7 @@ namespace Garribex.MilliK.Update
         /// </summary>
         public FirmwareLoader()
         {
-            milliKFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase.ToString());
+            milliKFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
         }
 
         /// <summary>

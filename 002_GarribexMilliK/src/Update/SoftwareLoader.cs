@@ -23,7 +23,7 @@ namespace Garribex.MilliK.Update
   {
     public SoftwareLoader()
     {
-      string folder = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase.ToString());
+      string folder = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
       this.milliKFolder = folder;
     }
 

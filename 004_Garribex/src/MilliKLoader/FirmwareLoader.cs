@@ -22,7 +22,7 @@ namespace Garribex.MilliKLoader
     {
         public FirmwareLoader()
         {
-            milliKFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase.ToString());
+            milliKFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
         }
 
         private string updateFile;

@@ -20,7 +20,7 @@ namespace Garribex.MilliKLoader
         public LanguageLoader()
         {
             // The folder holding this assembly replaces the default set above.
-            milliKFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase.ToString());
+            milliKFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace Garribex.MilliKLoader
         static extern int SetSystemPowerState(string psState, int StateFlags, int Options);
 
         public SoftwareLoader() {
-            milliKFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase.ToString());
+            milliKFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
         }
 
         public String MilliKFolder {
@@ -61,7 +61,7 @@ namespace Garribex.MilliKLoader
                         return UpdateStatus.NoNewerUpdateOnDevice;
 
                     try {
-                        files = Directory.GetFiles(externalFolder, "MilliKModbus.dll");
+                        files = Directory.GetFiles(externalFolder, "MilliKControls.dll");
                         if (files.Length == 0)
                             return UpdateStatus.NoLibraries;
                     }
