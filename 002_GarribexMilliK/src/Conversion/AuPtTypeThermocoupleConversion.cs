@@ -79,7 +79,8 @@ namespace Garribex.MilliK.Conversion
 
 			double m1 = ReferenceEquation(referenceCoefficients[j], temperature);
 
-			double m2 = DeviationFunction(coefficients, temperature);
+			// DeviationFunction gives volts; this equation works in millivolts.
+			double m2 = DeviationFunction(coefficients, temperature) * 1000;
 
 			return m1 + m2;
 		}

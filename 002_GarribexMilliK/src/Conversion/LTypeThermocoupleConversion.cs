@@ -128,12 +128,12 @@ namespace Garribex.MilliK.Conversion {
             double measMax = range.MaximumMeasured;
             if (!check) {
                 if (rangeIndex == 0) {
-                    // As in the thermistor conversion, the bracket ends come from ToTemperature of
-                    // temperature values.
-                    measMin = ToTemperature(-273.15);
+                    // The bracket widens to the ends of the reference voltages that
+                    // ConversionEquation still accepts.
+                    measMin = referenceCoefficients[0].MinimumMeasured - .001;
                 }
                 if (rangeIndex == rangeCoefficients.Count - 1) {
-                    measMax = ToTemperature(2000);
+                    measMax = referenceCoefficients[referenceCoefficients.Count - 1].MaximumMeasured + .001;
                 }
             }
             double measurement = Bisection(ConversionEquation, range, temperature, measMin, measMax, conversionAccuracy);

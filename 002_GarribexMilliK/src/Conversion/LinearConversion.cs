@@ -52,12 +52,12 @@ namespace Garribex.MilliK.Conversion
 			double maximumTemperature = coefficients.MaximumMeasured;
 			if (!temperatureInRange)
 			{
-				// Outside the table the search bracket is widened at the open end so bisection can
-				// still find an extrapolated reading.
+				// Outside the table the search bracket is widened at the open end, to the readings of
+				// -273.15 and 2000, so bisection can still find an extrapolated reading.
 				if (rangeIndex == 0)
-					minimumTemperature = this.ToTemperature(-273.15);
+					minimumTemperature = 4 + 16 * (-273.15 - coefficients[0]) / (coefficients[1] - coefficients[0]);
 				if (rangeIndex == this.rangeCoefficients.Count - 1)
-					maximumTemperature = this.ToTemperature(2000);
+					maximumTemperature = 4 + 16 * (2000 - coefficients[0]) / (coefficients[1] - coefficients[0]);
 			}
 			// Solves the equation for the reading that gives the requested temperature, to within
 			// conversionAccuracy.

@@ -19,8 +19,8 @@ namespace Garribex.MilliK.Conversion {
                  9.899357642E-07});
             range.MinimumTemperature = -200;
             range.MaximumTemperature = 200;
-            range.CalculateMeasurementLimits(LimitsConversionEquation);
             rangeCoefficients.Add(range);
+            range.CalculateMeasurementLimits(LimitsConversionEquation);
         }
 
         protected override double ConversionEquation(RangeCoefficients coefficients, double measurement) {
@@ -49,13 +49,14 @@ namespace Garribex.MilliK.Conversion {
             double resMin = range.MinimumMeasured;
             double resMax = range.MaximumMeasured;
             // For an out-of-range temperature at either end range, the search bracket is widened
-            // so Bisection can still find a root.
+            // to the resistance of that temperature on the monotonic branch, so Bisection can still
+            // find a root.
             if (!check) {
                 if (rangeIndex == 0) {
-                    resMin = ToTemperature(-273.15);
+                    resMin = LimitsConversionEquation(range, temperature);
                 }
                 if (rangeIndex == rangeCoefficients.Count - 1) {
-                    resMax = ToTemperature(2000);
+                    resMax = LimitsConversionEquation(range, temperature);
                 }
             }
             double measurement = Bisection(ConversionEquation, range, temperature, resMin, resMax, conversionAccuracy);
@@ -80,8 +81,7 @@ namespace Garribex.MilliK.Conversion {
                     }
                 }
             }
-            // The bracket is always 1E-9 to 1E14 ohms, whatever minimum and maximum became.
-            return Bisection(ConversionEquation, coefficients, temperature, 1E-9, 1E14, conversionAccuracy);
+            return Bisection(ConversionEquation, coefficients, temperature, minimum, maximum, conversionAccuracy);
         }
 
         public override void UpdateMeasurementLimits() {
@@ -118,15 +118,15 @@ namespace Garribex.MilliK.Conversion {
                     discontinuities.Add(discMax);
                 }
             }
-            // Treats the polynomial's derivative as a quadratic in ln(R). Turning points in ln(R)
-            // are converted to resistance with Exp.
-            double a = rangeCoefficients[0].Coefficients[1];
-            double b = 0;
-            double c = rangeCoefficients[0].Coefficients[2];
+            // The derivative 3·c3·L² + 2·c2·L + c1 is a quadratic in L = ln(R). Turning points in
+            // ln(R) are converted to resistance with Exp.
+            double a = rangeCoefficients[0].Coefficients[3];
+            double b = rangeCoefficients[0].Coefficients[2];
+            double c = rangeCoefficients[0].Coefficients[1];
             double dis = b * b - 3 * a * c;
             if (dis >= 0) {
-                double root1 = (-b + Math.Sqrt(dis)) / a;
-                double root2 = (-b - Math.Sqrt(dis)) / a;
+                double root1 = (-b + Math.Sqrt(dis)) / (3 * a);
+                double root2 = (-b - Math.Sqrt(dis)) / (3 * a);
                 discontinuities.Add(Math.Exp(root1));
                 discontinuities.Add(Math.Exp(root2));
             }
@@ -150,12 +150,12 @@ namespace Garribex.MilliK.Conversion {
         }
 
         /// <summary>
-        /// The same polynomial with coefficients[3] replaced by coefficients[2], used only to
-        /// locate its zero crossing.
+        /// The polynomial before the reciprocal (1/T in kelvin), used only to locate its zero
+        /// crossing.
         /// </summary>
         protected double ReciprocalConversionEquation(RangeCoefficients coefficients, double measurement) {
             double logResistance = Math.Log(measurement);
-            return coefficients[0] + logResistance * (coefficients[1] + coefficients[2] * logResistance * logResistance);
+            return coefficients[0] + logResistance * (coefficients[1] + logResistance * (coefficients[2] + coefficients[3] * logResistance));
         }
     }
 }

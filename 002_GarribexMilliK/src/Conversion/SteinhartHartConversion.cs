@@ -25,8 +25,8 @@ namespace Garribex.MilliK.Conversion
             range.MaximumTemperature = 200;
             // Limits are solved with the discontinuity-aware search, because plain bisection over
             // all resistances may not bracket a single root.
-            range.CalculateMeasurementLimits(LimitsConversionEquation);
             rangeCoefficients.Add(range);
+            range.CalculateMeasurementLimits(LimitsConversionEquation);
         }
 
         protected override double ConversionEquation(RangeCoefficients coefficients, double measurement)
@@ -59,17 +59,17 @@ namespace Garribex.MilliK.Conversion
             double m_min = rangeCoefficients.MinimumMeasured;
             double m_max = rangeCoefficients.MaximumMeasured;
 
-            // Outside the table, the search interval on that side is widened to the resistances at
-            // -273.15 °C and 2000 °C so extrapolation still brackets the target.
+            // Outside the table, the search interval on that side is widened to the resistance of
+            // the temperature on the monotonic branch, so extrapolation still brackets the target.
             if (!inRange)
             {
                 if (range == 0)
                 {
-                    m_min = ToTemperature(-273.15);
+                    m_min = LimitsConversionEquation(rangeCoefficients, temperature);
                 }
                 if (range == this.rangeCoefficients.Count - 1)
                 {
-                    m_max = ToTemperature(2000);
+                    m_max = LimitsConversionEquation(rangeCoefficients, temperature);
                 }
             }
 
