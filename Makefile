@@ -18,20 +18,21 @@ stubs:
 	gcc -shared -fPIC -O2 -Wall -o $(BIN)/libptyfix.so stubs/ptyfix.c -ldl
 
 test: all
-	$(XVFB) dotnet test tests/MilliK.Tests
+	LD_PRELOAD=$(BIN)/libptyfix.so $(XVFB) dotnet test tests/MilliK.Tests
 
-# The device's folders: the SD card, and Flashdrive\ (relative to the root) with the strings file.
-device:
+# The device's folders: the SD card, and Flashdrive\ (relative to the root), the program folder,
+# where the built programs, the stand-ins and the strings file are installed (newer files only).
+device: all
 	mkdir -p "/SD Card/Log" /Flashdrive
-	cp -n 002_GarribexMilliK/Flashdrive/milliKStrings.txt /Flashdrive/ 2>/dev/null || true
+	cp -u $(BIN)/*.exe $(BIN)/*.dll $(BIN)/*.so $(BIN)/*.config 002_GarribexMilliK/Flashdrive/milliKStrings.txt /Flashdrive/
 
 millik: device
-	cd / && $(XVFB) mono $(BIN)/MilliK.exe
+	cd / && $(XVFB) mono /Flashdrive/MilliK.exe
 
 millik-bath: device
 	python3 stubs/bath.py $(BATH_PORT) & bath=$$!; sleep 1; \
-	cd / && MILLIK_BATH_PORT=$(BATH_PORT) LD_PRELOAD=$(BIN)/libptyfix.so $(XVFB) mono $(BIN)/MilliK.exe; \
+	cd / && MILLIK_BATH_PORT=$(BATH_PORT) LD_PRELOAD=/Flashdrive/libptyfix.so $(XVFB) mono /Flashdrive/MilliK.exe; \
 	kill $$bath
 
 loader: device
-	cd / && $(XVFB) mono $(BIN)/MilliKLoader.exe $(ARGS)
+	cd / && $(XVFB) mono /Flashdrive/MilliKLoader.exe $(ARGS)

@@ -14,6 +14,8 @@
  * "COMMAND [probe] [variable]" waits for the postbox to be free and is posted ('?' as "_Q", probe in byte 0);
  * the reply (SetResponseStrings) goes back followed by "\n"; an empty reply sends nothing.
  * A line "LOCAL" is not posted: it ends the remote state.
+ * The calibration values are also written to CalibrationFile.txt beside the state file, the file the
+ * program exports.
  */
 #define _GNU_SOURCE
 #include <arpa/inet.h>
@@ -52,17 +54,8 @@ enum { IDLE, POSTED, TAKEN };
 static int serial_a, serial_b, ethernet_running, remote, postbox = IDLE;
 static int listen_fd = -1, client_fd = -1;
 static pthread_t listener;
-static char pb_name[BOX], pb_command[BOX], pb_variable[BOX];
+static char pb_command[BOX], pb_variable[BOX];
 static unsigned char pb_probe;
-
-/* The names a numeric command id indexes (the same order as Wrapper.RemoteCommands). */
-static const char *command_names[] = {
-    "NONE", "TEMPERATURE?", "COUNT?", "NAME", "NAME?", "TYPE", "TYPE?", "MANUFACTURER", "MANUFACTURER?",
-    "MODEL", "MODEL?", "SERIAL", "SERIAL?", "RECAL_DATE", "RECAL_DATE?", "MINIMUM", "MINIMUM?", "MAXIMUM",
-    "MAXIMUM?", "WIRES", "WIRES?", "CONVERSION", "CONVERSION?", "COEFFICIENT", "COEFFICIENT?", "CVD_FORM",
-    "CVD_FORM?", "ITS90_FORM", "ITS90_FORM?", "CREATE_PROBE", "DELETE_PROBE", "FIND_PROBE?", "VOLTAGE?",
-    "TIME", "TIME?", NULL
-};
 
 /* Commands CommandHandler handles without a probe index: all their text is the variable. */
 static const char no_probe[] = " COUNT? CVD_FORM CVD_FORM? FIND_PROBE? TIME TIME? TEMPERATURE? VOLTAGE? ";
@@ -109,15 +102,11 @@ static void load_state(void)
     fclose(f);
 }
 
-static void save_state(void)
+/* The calibration values (identification, gains, offsets), in the state file and in the calibration file. */
+static void write_calibration(FILE *f)
 {
-    FILE *f = fopen(state_path(), "w");
     int i;
 
-    if (!f)
-        return;
-    for (i = 0; i < 2; i++)
-        fprintf(f, "password%d %s\n", i, password[i]);
     for (i = 0; i < 4; i++)
         fprintf(f, "calid%d %s\n", i, cal_id[i]);
     for (i = 0; i < 12; i++)
@@ -129,7 +118,27 @@ static void save_state(void)
         if (rjc_offset[i] != 0)
             fprintf(f, "rjc %d %.17g\n", i, rjc_offset[i]);
     }
+}
+
+/* Saves the state, and the calibration alone to CalibrationFile.txt beside it (the file the program exports). */
+static void save_state(void)
+{
+    const char *state = state_path(), *slash = strrchr(state, '/');
+    char path[4096];
+    FILE *f = fopen(state, "w");
+    int i;
+
+    if (!f)
+        return;
+    for (i = 0; i < 2; i++)
+        fprintf(f, "password%d %s\n", i, password[i]);
+    write_calibration(f);
     fclose(f);
+    snprintf(path, sizeof path, "%.*sCalibrationFile.txt", slash ? (int)(slash - state + 1) : 0, state);
+    if ((f = fopen(path, "w"))) {
+        write_calibration(f);
+        fclose(f);
+    }
 }
 
 /* Takes the lock; the state file is read on the first call. */
@@ -206,15 +215,10 @@ void GetID(unsigned char *name, int *length)
 
 /* 0 when the channel is taken, 1 for a channel number beyond the stand-in's 256. */
 unsigned SetChannel(unsigned ch) { return ch < CHANNELS ? set_int(&channel, ch) : 1; }
-unsigned GetChannel(void) { return get_int(&channel); }
 void SetUnits(int u) { set_int(&units, u); }
-int GetUnits(void) { return get_int(&units); }
 void SetRange(int r) { set_int(&range, r); }
-int GetRange(void) { return get_int(&range); }
 void SetWires(int w) { set_int(&wires, w); }
-int GetWires(void) { return get_int(&wires); }
 void SetRoot2Current(int enabled) { set_int(&root2, enabled != 0); }
-void SetResult(double value) { enter(); result = value; leave(); }
 void GetResult(double *value) { fetch(&result, value); }
 
 /* Measures the channel as set; 0 on success, 1 for an unknown units or range code, 2 over full scale. */
@@ -465,7 +469,6 @@ static void post_line(char *line)
                 pb_command[i++] = *command;
             }
         }
-        strncpy(pb_name, line + strspn(line, " "), BOX - 1);
         strncpy(pb_variable, rest, BOX - 1);
         postbox = POSTED;
         remote = 1;
@@ -568,44 +571,21 @@ int GetRemoteStatus(void) { return get_int(&remote); }
 void SetLocal(void) { set_int(&remote, 0); }
 int PollForCommand(void) { return get_int(&postbox) == POSTED; }
 
-/* Hands the posted command over: the command with "_Q", its index in command_names (0, NONE, if it has
- * none), the probe and the variable (the caller's buffers are 64 bytes). Nothing posted gives empty ones. */
-static void take(unsigned char *command, int *id, unsigned *probe, unsigned char *variable)
+/* Hands the posted command over: the command with "_Q", the probe in byte 0 and the variable (the
+ * caller's buffers are 64 bytes). Nothing posted gives empty ones. */
+void GetCommandStrings(unsigned char *command, unsigned char *probe, unsigned char *variable)
 {
-    int i;
-
     pthread_mutex_lock(&lock);
     memset(command, 0, BOX);
+    memset(probe, 0, BOX);
     memset(variable, 0, BOX);
-    *id = 0;
-    *probe = 0;
     if (postbox == POSTED) {
         memcpy(command, pb_command, BOX);
-        for (i = 0; command_names[i]; i++)
-            if (!strcmp(command_names[i], pb_name))
-                *id = i;
-        *probe = pb_probe;
+        probe[0] = pb_probe;
         memcpy(variable, pb_variable, BOX);
         postbox = TAKEN;
     }
     pthread_mutex_unlock(&lock);
-}
-
-void GetCommandStrings(unsigned char *command, unsigned char *probe, unsigned char *variable)
-{
-    int id;
-    unsigned index;
-
-    take(command, &id, &index, variable);
-    memset(probe, 0, BOX);
-    probe[0] = index;
-}
-
-void GetCommand(int *commandId, unsigned *probeIndex, unsigned char *variable)
-{
-    unsigned char command[BOX];
-
-    take(command, commandId, probeIndex, variable);
 }
 
 /* Sends a reply (up to 64 bytes, ended by "\n") to the client and frees the postbox. */
@@ -629,21 +609,3 @@ void SetResponseStrings(const unsigned char *command, const unsigned char *probe
     (void)command, (void)probe;
     reply(variable);
 }
-
-void SetCommandResponse(int commandId, unsigned probeIndex, const unsigned char *variable)
-{
-    (void)commandId, (void)probeIndex;
-    reply(variable);
-}
-
-static int free_postbox(void)
-{
-    pthread_mutex_lock(&lock);
-    postbox = IDLE;
-    pthread_cond_broadcast(&postbox_free);
-    pthread_mutex_unlock(&lock);
-    return 1;
-}
-
-int SetPostboxToFailed(void) { return free_postbox(); }
-int SetPostboxToFinished(void) { return free_postbox(); }

@@ -172,8 +172,6 @@ int GetCursorPos(POINT *point)
 }
 
 /* The program's windows fill the screen, so client and screen coordinates are the same. */
-int ClientToScreen(void *window, POINT *point) { (void)window; (void)point; return 1; }
-void *GetFocus(void) { return NULL; }
 int SetWindowPos(void *window, int insertAfter, int x, int y, int cx, int cy, int flags)
 {
     (void)window; (void)insertAfter; (void)x; (void)y; (void)cx; (void)cy; (void)flags;

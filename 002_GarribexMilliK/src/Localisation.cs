@@ -93,10 +93,6 @@ namespace Garribex.MilliK
             try
             {
                 string fileName = "Flashdrive\\language.txt";
-                if (!File.Exists(fileName))
-                {
-                    return _defaultLanguage;
-                }
 
                 using (StreamReader myFile = new StreamReader(fileName, Encoding.UTF8))
                 {

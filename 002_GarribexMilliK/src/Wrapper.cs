@@ -762,8 +762,9 @@ namespace Garribex.MilliK
 
             byte[] variableBytes = new byte[64];
             tempBytes = new ASCIIEncoding().GetBytes(response);
-            // Responses longer than 64 ASCII bytes make Array.Copy throw before anything is sent.
-            Array.Copy(tempBytes, variableBytes, tempBytes.Length);
+            // Longer responses are cut to 63 bytes, keeping the terminating zero; a throw here would
+            // leave the command unanswered and the postbox taken.
+            Array.Copy(tempBytes, variableBytes, Math.Min(tempBytes.Length, variableBytes.Length - 1));
 
             SetResponseStrings(commandBytes, probeBytes, variableBytes);
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Xml;
 using Garribex.MilliK.Instrument;
 
 namespace Garribex.MilliK.Conversion
@@ -176,5 +177,36 @@ namespace Garribex.MilliK.Conversion
             bool lowRange = isHgGa ? temperature <= GalliumPoint : temperature < 0.01;
             return ConversionEquation(rangeCoefficients[lowRange ? 0 : 1], temperature);
         }
+
+        #region File I/O
+        /// <summary>
+        /// The low-range form follows the base conversion element; ReadFromFile scans forward to it.
+        /// </summary>
+        public override void WriteToFile(XmlTextWriter writer)
+        {
+            base.WriteToFile(writer);
+
+            writer.WriteElementString("isHgGa", XmlConvert.ToString(this.isHgGa));
+        }
+
+        public override void ReadFromFile(XmlTextReader reader)
+        {
+            base.ReadFromFile(reader);
+
+            do
+            {
+                reader.Read();
+                if (reader.NodeType == XmlNodeType.Element)
+                {
+                    if (reader.Name == "isHgGa")
+                    {
+                        break;
+                    }
+                }
+            } while (!reader.EOF);
+
+            this.isHgGa = XmlConvert.ToBoolean(reader.ReadElementString("isHgGa"));
+        }
+        #endregion
     }
 }

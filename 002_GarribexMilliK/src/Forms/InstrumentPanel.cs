@@ -488,6 +488,7 @@ namespace Garribex.MilliK.Forms
                     systemTime.wMinute = (ushort)form.Date.Minute;
                     systemTime.wSecond = (ushort)form.Date.Second;
                     Configuration.Instance.DateFormat = form.Format;
+                    Configuration.Instance.SaveConfiguration();
                     SetLocalTime(ref systemTime);
                 }
             }

@@ -598,6 +598,8 @@ namespace Garribex.MilliK.Forms
             this.instrumentButton.Text = this.tr("Instrument");
             this.multiButton.Text = this.tr("Numeric");
             this.singleButton.Text = this.tr("Graph");
+            // The buttons draw their own text, and a new text does not repaint them.
+            this.navigationPanel.Invalidate(true);
         }
 
         private void OnMeasurement(object sender, MeasurementEventArgs e)

@@ -359,6 +359,8 @@ namespace Garribex.MilliK.Forms
                 selectionMenu2.SelectedIndex = -1;
 
                 menuPanel.Visible = false;
+
+                BeginEdit();
             }
         }
 

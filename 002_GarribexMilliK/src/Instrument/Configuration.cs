@@ -748,8 +748,9 @@ namespace Garribex.MilliK.Instrument
         }
 
         /// <summary>
-        /// Merges thermometers from a file into the current list and returns how many were added or
-        /// replaced. Errors are shown in a dialog, and the count reached so far is returned.
+        /// Merges thermometers from a file into the current list, saves the configuration so they
+        /// are kept, and returns how many were added or replaced. Errors are shown in a dialog, and
+        /// the count reached so far is returned.
         /// </summary>
         public int LoadThermometers(string filePath)
         {
@@ -844,6 +845,8 @@ namespace Garribex.MilliK.Instrument
                     reader.Close();
                 }
             }
+
+            SaveConfiguration();
 
             return loadedCount;
         }

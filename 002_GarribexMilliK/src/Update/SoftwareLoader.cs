@@ -69,7 +69,7 @@ namespace Garribex.MilliK.Update
           string[] files;
           try
           {
-            files = Directory.GetFiles(this.externalFolder, "milliK.exe");
+            files = Directory.GetFiles(this.externalFolder, "MilliK.exe");
             if (files.Length == 0)
               return UpdateStatus.NoUpdateOnDevice;
           }

@@ -122,11 +122,6 @@ namespace Garribex.MilliKLoader
             {
                 string cFile = "Flashdrive\\language.txt";
 
-                if (!File.Exists(cFile))
-                {
-                    return _defaultLanguage;
-                }
-
                 using (StreamReader sr = new StreamReader(cFile, System.Text.Encoding.UTF8))
                 {
                     string s;

@@ -46,7 +46,7 @@ namespace Garribex.MilliKLoader
                         return UpdateStatus.NoUpdateOnDevice;
                     String[] files;
                     try {
-                        files = Directory.GetFiles(externalFolder, "milliK.exe");
+                        files = Directory.GetFiles(externalFolder, "MilliK.exe");
                         if (files.Length == 0)
                             return UpdateStatus.NoUpdateOnDevice;
                     }
@@ -124,7 +124,7 @@ namespace Garribex.MilliKLoader
         }
 
         public void LaunchMilliK() {
-            String filename = milliKFolder + "\\MilliK.exe";
+            String filename = Path.Combine(milliKFolder, "MilliK.exe");
             if (!File.Exists(filename)) {
                 WarningDialog.Show(String.Format(tr("Unable to launch milliK") + "\n" + tr("Unable to find {0}"), filename), tr("Launch Error"), WarningDialogButtons.OK, WarningDialogIcon.Exclamation, Localisation.Instance.strings);
                 return;
