@@ -60,12 +60,12 @@ namespace Garribex.MilliK
 
         public void Start()
         {
+            // Elapsed times in Measurement are counted from this point, so they restart each time
+            // Start is called; the clock is set before the thread can read it.
+            _acquisitionStart = System.Diagnostics.Stopwatch.StartNew();
+
             Thread thread = new Thread(AcquisitionThread){Name = "Acquisition Thread"};
             thread.Start();
-
-            // Elapsed times in Measurement are counted from this point, so they restart each time
-            // Start is called.
-            _acquisitionStart = System.Diagnostics.Stopwatch.StartNew();
             _running = true;
         }
 

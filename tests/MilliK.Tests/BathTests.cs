@@ -120,20 +120,9 @@ namespace Garribex.MilliK.Tests
         }
 
         // Opens the instrument as MainForm does, with the bath looked for on the given port, and
-        // sets the default channels. The test runner loads MilliK from a shadow copy, where the
-        // native stand-ins are looked for: they are put beside it.
+        // sets the default channels.
         internal static void OpenInstrument(string bathPort)
         {
-            string shadow = Path.GetDirectoryName(typeof(SerialInterface).Assembly.Location);
-            foreach (string library in Directory.GetFiles(Path.GetDirectoryName(new Uri(typeof(SerialInterface).Assembly.CodeBase).LocalPath), "lib*.so"))
-            {
-                string copy = Path.Combine(shadow, Path.GetFileName(library));
-                if (!File.Exists(copy))
-                {
-                    File.Copy(library, copy);
-                }
-            }
-
             Environment.SetEnvironmentVariable("MILLIK_BATH_PORT", bathPort);
             SerialInterface.Instance.Close();
             SerialInterface.Instance.IsEmulating = false;
