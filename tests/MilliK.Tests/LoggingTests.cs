@@ -225,47 +225,21 @@ namespace Garribex.MilliK.Tests
         // closed and fails the test, as do answers left over.
         private static void Run(Action action, string answers)
         {
-            Queue<string> queue = new Queue<string>(answers.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
-            List<Form> answered = new List<Form>();
-            int unexpected = 0;
-            using (Timer timer = new Timer { Interval = 50 })
+            SetpointTests.Answer(action, answers.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(answer => (Action<Form>)(dialog =>
             {
-                timer.Tick += delegate
+                if (answer.Length == 1 && char.IsDigit(answer[0]))
                 {
-                    Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && !answered.Contains(f));
-                    if (dialog == null)
-                    {
-                        return;
-                    }
+                    Call(dialog, "OnExecuteCommand", dialog, new CommandEventArgs(answer[0] - '0', ""));
+                    return;
+                }
 
-                    answered.Add(dialog);
-                    if (queue.Count == 0)
-                    {
-                        unexpected++;
-                        dialog.DialogResult = DialogResult.Cancel;
-                        return;
-                    }
+                if (answer.Length > 1)
+                {
+                    ((TextEntryDialog)dialog).Text = answer;
+                }
 
-                    string answer = queue.Dequeue();
-                    if (answer.Length == 1 && char.IsDigit(answer[0]))
-                    {
-                        Call(dialog, "OnExecuteCommand", dialog, new CommandEventArgs(answer[0] - '0', ""));
-                        return;
-                    }
-
-                    if (answer.Length > 1)
-                    {
-                        ((TextEntryDialog)dialog).Text = answer;
-                    }
-
-                    Call(dialog, "OnKeyDown", dialog, new KeyEventArgs(answer == "N" ? Keys.F1 : Keys.F4));
-                };
-                timer.Start();
-                action();
-            }
-
-            Assert.Equal(0, unexpected);
-            Assert.Empty(queue);
+                Call(dialog, "OnKeyDown", dialog, new KeyEventArgs(answer == "N" ? Keys.F1 : Keys.F4));
+            })).ToArray());
         }
     }
 }

@@ -278,7 +278,7 @@ namespace Garribex.MilliK.Tests
 
         // Runs the action and answers, in turn, the modal dialogs it opens; a dialog beyond the
         // answers is cancelled and fails the test, as do answers left over.
-        private static void Answer(Action action, params Action<Form>[] answers)
+        internal static void Answer(Action action, params Action<Form>[] answers)
         {
             Queue<Action<Form>> queue = new Queue<Action<Form>>(answers);
             List<Form> answered = new List<Form>();
