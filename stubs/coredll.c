@@ -360,24 +360,6 @@ int32_t RegFlushKey(uint32_t handle)
     return key ? ERROR_SUCCESS : ERROR_INVALID_HANDLE;
 }
 
-/* The names without the W, which Mono tries next. */
-uint32_t RegOpenKeyEx(uint32_t root, const uint16_t *subKey, int32_t options, uint32_t access, uint32_t *result)
-{
-    return RegOpenKeyExW(root, subKey, options, access, result);
-}
-
-uint32_t RegQueryValueEx(uint32_t handle, const uint16_t *valueName, int32_t reserved, int32_t *type,
-                         unsigned char *data, int32_t *size)
-{
-    return RegQueryValueExW(handle, valueName, reserved, type, data, size);
-}
-
-uint32_t RegSetValueEx(uint32_t handle, const uint16_t *valueName, int32_t reserved, int32_t type,
-                       const unsigned char *data, int32_t size)
-{
-    return RegSetValueExW(handle, valueName, reserved, type, data, size);
-}
-
 /* ---- memory ---- */
 
 void *LocalAlloc(int flags, int size) { (void)flags; return calloc(1, size); }
