@@ -1,6 +1,7 @@
 /* Stand-in for the instrument's native measurement library MeasurementSystem.dll (build as libMeasurementSystem.so): a simulated milliK.
  * Env: MILLIK_INPUT (raw values per channel, re-read at each Initiate), MILLIK_STATE (passwords and calibration,
- * default "/SD Card/MeasurementSystem.state"), MILLIK_REMOTE_PORT (overrides the port StartEthernetProcessing listens on, 127.0.0.1). */
+ * default "/SD Card/MeasurementSystem.state"), MILLIK_REMOTE_PORT (overrides the port StartEthernetProcessing listens on, 127.0.0.1),
+ * MILLIK_READING_MS (the conversion time each Initiate takes, in milliseconds; unset, it answers at once). */
 /* Build: gcc -shared -fPIC -O2 -o libMeasurementSystem.so MeasurementSystem.c -lpthread
  * MILLIK_INPUT, one entry a line, '#' starts a comment:
  *   <channel> <value>   raw value of the channel: ohms when read as Ohms, mV as mV, mA as mA
@@ -221,13 +222,17 @@ void SetWires(int w) { set_int(&wires, w); }
 void SetRoot2Current(int enabled) { set_int(&root2, enabled != 0); }
 void GetResult(double *value) { fetch(&result, value); }
 
-/* Measures the channel as set; 0 on success, 1 for an unknown units or range code, 2 over full scale. */
+/* Measures the channel as set, after the conversion time; 0 on success, 1 for an unknown units or range code,
+ * 2 over full scale. */
 int Initiate(void)
 {
     static const double default_raw[3] = { 100.0, 0.0, 4.0 };
+    const char *ms = getenv("MILLIK_READING_MS");
     double raw;
     int error = 0;
 
+    if (ms)
+        usleep(atoi(ms) * 1000);
     enter();
     if (units < 0 || units > 2 || range < 0 || range > 5) {
         error = 1;

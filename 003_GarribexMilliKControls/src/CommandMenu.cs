@@ -171,6 +171,15 @@ namespace Garribex.MilliKControls
             base.OnPaint(pe);
         }
 
+        /// <summary>
+        /// Up and Down belong to this menu: without this the framework spends them on moving the
+        /// focus, and OnKeyDown never sees them.
+        /// </summary>
+        protected override bool IsInputKey(Keys keyData)
+        {
+            return keyData == Keys.Up || keyData == Keys.Down || base.IsInputKey(keyData);
+        }
+
         private void OnKeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
             // With no items the arrow keys and Enter are left unhandled.
@@ -221,8 +230,10 @@ namespace Garribex.MilliKControls
 
         private void OnClick(object sender, System.EventArgs e)
         {
-            // A click below the last item, or outside the items, clears the selection.
+            // A click below the last item, or outside the items, clears the selection. The click
+            // takes the focus, so the keys then reach this menu.
             SelectedIndex = ItemUnderMouse();
+            Focus();
         }
 
         private void OnDoubleClick(object sender, System.EventArgs e)

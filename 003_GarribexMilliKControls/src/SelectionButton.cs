@@ -194,6 +194,15 @@ namespace Garribex.MilliKControls
             this.Invalidate();
         }
 
+        /// <summary>
+        /// Up and Down belong to this button: without this the framework spends them on moving the
+        /// focus, and OnKeyDown never sees them.
+        /// </summary>
+        protected override bool IsInputKey(Keys keyData)
+        {
+            return keyData == Keys.Up || keyData == Keys.Down || base.IsInputKey(keyData);
+        }
+
         private void OnKeyDown(object sender, KeyEventArgs e)
         {
             //Don't bother trying to handle it if there are no items

@@ -420,6 +420,23 @@ namespace Garribex.MilliKControls
         }
 
         /// <summary>
+        /// The arrow keys belong to this menu: without this the framework spends them on moving
+        /// the focus, and OnKeyDown never sees them.
+        /// </summary>
+        protected override bool IsInputKey(Keys keyData)
+        {
+            switch (keyData)
+            {
+                case Keys.Up:
+                case Keys.Down:
+                case Keys.Left:
+                case Keys.Right:
+                    return true;
+            }
+            return base.IsInputKey(keyData);
+        }
+
+        /// <summary>
         /// Keys are ignored while the list is empty. Left and Right switch columns in edit mode.
         /// Otherwise they raise ChangeSelection with a change of -1 or +1.
         /// </summary>

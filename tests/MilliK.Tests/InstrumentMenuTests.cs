@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Reflection;
+using System.Windows.Forms;
 using Garribex.MilliK.Events;
 using Garribex.MilliK.Forms;
 using Garribex.MilliK.Instrument;
@@ -87,6 +89,53 @@ namespace Garribex.MilliK.Tests
             }
         }
 
+        // A key goes the framework's way to the focused control: its pre-processing first, which spends a key that
+        // is not the control's own on moving the focus, then the control's own handling (WM_KEYDOWN).
+        static void Press(Control form, Keys key)
+        {
+            Control focused = form;
+            while (!focused.Focused)
+            {
+                focused = focused.Controls.Cast<Control>().First(c => c.ContainsFocus);
+            }
+            Message message = Message.Create(focused.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
+            if (focused.PreProcessControlMessage(ref message) != PreProcessControlState.MessageProcessed)
+            {
+                Call(focused, "WndProc", message);
+            }
+        }
+
+        // Down moves the highlight of F4's command menu after a touch, of F3's settings menu and of F2's channel button.
+        [Fact]
+        public void ArrowKeysReachTheMenusOfThePanels()
+        {
+            Configuration.Instance.SetToDefault();
+            using (var form = new Form())
+            {
+                var instrument = new InstrumentPanel(() => { });
+                var settings = new SettingsPanel(0);
+                var numeric = new MultiPanel(false);
+                form.Controls.AddRange(new Control[] { instrument, settings, numeric });
+                form.Show();
+                Application.DoEvents();
+                CommandMenu commands = Field<CommandMenu>(instrument, "commandMenu");
+                SelectionMenu menu = Field<SelectionMenu>(settings, "settingsMenu");
+                SelectionButton channel = Field<SelectionButton>(numeric, "channelSelectionButton");
+                channel.Focus();
+                typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(commands, new object[] { EventArgs.Empty });
+                commands.SelectedIndex = 0;
+                Press(form, Keys.Down);
+                Press(form, Keys.Down);
+                menu.Focus();
+                Press(form, Keys.Down);
+                channel.Focus();
+                Press(form, Keys.Down);
+                Assert.Equal(2, commands.SelectedIndex);
+                Assert.Equal(1, menu.SelectedIndex);
+                Assert.Equal(1, channel.SelectedIndex);
+            }
+        }
+
         [Fact]
         public void NetworkSettingsAreStoredInTheRegistryAndShownWhenTheFormReopens()
         {
@@ -159,8 +208,10 @@ namespace Garribex.MilliK.Tests
         {
             string root = Path.Combine(Path.GetTempPath(), "h8-flashdrive"), cwd = Directory.GetCurrentDirectory();
             string shipped = Path.Combine(programFolder, "milliKStrings.txt");
-            Directory.CreateDirectory(Path.Combine(root, "Flashdrive"));
+            Directory.CreateDirectory(Path.Combine(root, "Flashdrive", "Flags"));
             File.Copy(shipped, Path.Combine(root, "Flashdrive", "milliKStrings.txt"), true);
+            foreach (string flag in Directory.GetFiles(Path.Combine(programFolder, "Flags")))
+                File.Copy(flag, Path.Combine(root, "Flashdrive", "Flags", Path.GetFileName(flag)), true);
             Directory.SetCurrentDirectory(root);
             try
             {
@@ -174,6 +225,8 @@ namespace Garribex.MilliK.Tests
                 using (var form = new SelectLanguageForm())
                 using (var main = new MainForm())
                 {
+                    // Each language shows its shipped flag icon, not the red square that stands for a missing one.
+                    Assert.All(Field<System.Collections.Generic.List<PictureBox>>(form, "pictureBoxes"), flag => Assert.Equal(32, flag.Image.Width));
                     Field<CommandMenu>(form, "commandMenu").SelectedItem = "Deutsch";
                     Call(form, "ChangeLanguage");
                     Call(main, "Translate");

@@ -104,6 +104,25 @@ namespace Garribex.MilliK.Tests
             }
         }
 
+        // The program folder holds the stand-in's firmware file beside its library, as the start commands install them.
+        [Fact]
+        public void InstalledFirmwareIsReadAndANewerOneOnTheStickIsOffered()
+        {
+            string usb = Folder();
+            Versioned(usb, "MeasurementSystem.dll", "4.0.0.0");
+            try
+            {
+                var loader = new MilliKLoader.FirmwareLoader { ExternalFolder = usb };
+                Assert.Equal(new Version(3, 0, 0, 0), loader.CurrentVersion);
+                Assert.Equal("UpdateAvailable", loader.UpdateAvailable.ToString());
+                Assert.Equal("UpdateAvailable", new Update.FirmwareLoader { ExternalFolder = usb }.UpdateAvailable.ToString());
+            }
+            finally
+            {
+                Directory.Delete(usb, true);
+            }
+        }
+
         // update null: no USB folder. library: the MilliKControls.dll beside the update.
         [Theory]
         [InlineData(null, null, "NoDevice")]

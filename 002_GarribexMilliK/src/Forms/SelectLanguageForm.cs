@@ -193,19 +193,16 @@ namespace Garribex.MilliK.Forms
         {
             try
             {
-                if (File.Exists(flagFile))
-                {
-                    FileStream stream = File.Open(flagFile, FileMode.Open, FileAccess.Read);
-                    Icon icon = new Icon(stream);
-                    stream.Close();
+                FileStream stream = File.Open(flagFile, FileMode.Open, FileAccess.Read);
+                Icon icon = new Icon(stream);
+                stream.Close();
 
-                    Bitmap flagIcon = new Bitmap(icon.Width, icon.Height);
-                    Graphics g = Graphics.FromImage(flagIcon);
-                    g.DrawIcon(icon, 0, 0);
-                    g.Dispose();
+                Bitmap flagIcon = new Bitmap(icon.Width, icon.Height);
+                Graphics g = Graphics.FromImage(flagIcon);
+                g.DrawIcon(icon, 0, 0);
+                g.Dispose();
 
-                    return flagIcon;
-                }
+                return flagIcon;
             }
             catch (Exception)
             {
