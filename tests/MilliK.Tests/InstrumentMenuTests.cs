@@ -117,10 +117,10 @@ namespace Garribex.MilliK.Tests
                 var numeric = new MultiPanel(false);
                 form.Controls.AddRange(new Control[] { instrument, settings, numeric });
                 form.Show();
-                Application.DoEvents();
                 CommandMenu commands = Field<CommandMenu>(instrument, "commandMenu");
                 SelectionMenu menu = Field<SelectionMenu>(settings, "settingsMenu");
                 SelectionButton channel = Field<SelectionButton>(numeric, "channelSelectionButton");
+                commands.Refresh();
                 channel.Focus();
                 typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(commands, new object[] { EventArgs.Empty });
                 commands.SelectedIndex = 0;
