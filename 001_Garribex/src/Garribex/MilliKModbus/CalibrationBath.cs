@@ -57,14 +57,15 @@ namespace Garribex.MilliKModbus
 		#region Constructor
 
 		/// <summary>
-		/// Private; instances come only from IsPresent. The port is opened here and stays open
-		/// until Dispose.
+		/// Private; instances come only from IsPresent. The port is opened here, except for an
+		/// emulated bath, and stays open until Dispose.
 		/// </summary>
 		CalibrationBath(string commPortName, BathTypes type)
 		{
 			port = new SerialPort(commPortName, 9600, Parity.None, 8, StopBits.One);
 			port.ReadTimeout = 100;
-			port.Open();
+			if (!(emulated && commPortName.EndsWith("2")))
+				port.Open();
 
 			bathType = type;
 
@@ -90,7 +91,7 @@ namespace Garribex.MilliKModbus
 		public static CalibrationBath IsPresent(string commPortName)
 		{
 			// In emulated mode only port names ending in "2" yield a bath, and no serial port is
-			// opened for it, which is why Dispose skips closing the port when emulated.
+			// opened for it, which is why Dispose closes the port only if it is open.
 			if (emulated && commPortName.EndsWith("2"))
 			{
 				return new CalibrationBath(commPortName, BathTypes.Single);
@@ -160,8 +161,8 @@ namespace Garribex.MilliKModbus
 		/// </summary>
 		public void Dispose()
 		{
-			// In emulated mode the port may never have been created, so port must not be touched.
-			if (!emulated && port.IsOpen)
+			// In emulated mode the port may never have been opened, so only an open port is closed.
+			if (port.IsOpen)
 				port.Close();
 		}
 
