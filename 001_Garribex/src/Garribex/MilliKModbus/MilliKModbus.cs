@@ -267,9 +267,9 @@ namespace Garribex.MilliKModbus
 		public virtual void MaskWriteRegister(ushort address, ushort andMask, ushort orMask)
 		{
 			byte[] data = new byte[6];
-			Array.Copy(BitConverter.GetBytes(address), 0, data, 0, 2);
-			Array.Copy(BitConverter.GetBytes(andMask), 0, data, 2, 2);
-			Array.Copy(BitConverter.GetBytes(orMask), 0, data, 4, 2);
+			Array.Copy(BitConverter.GetBytes(ChangeEndian(address)), 0, data, 0, 2);
+			Array.Copy(BitConverter.GetBytes(ChangeEndian(andMask)), 0, data, 2, 2);
+			Array.Copy(BitConverter.GetBytes(ChangeEndian(orMask)), 0, data, 4, 2);
 			Pdu sendPdu = new Pdu(0x16, data);
 			SendPdu(sendPdu);
 		}
@@ -280,19 +280,19 @@ namespace Garribex.MilliKModbus
 			pdu.Data = new byte[9 + (data.Length * 2)];
 			int currentIndex = 0;
 
-			Array.Copy(BitConverter.GetBytes(readAddress), 0, pdu.Data, currentIndex, 2);
+			Array.Copy(BitConverter.GetBytes(ChangeEndian(readAddress)), 0, pdu.Data, currentIndex, 2);
 			currentIndex += 2;
-			Array.Copy(BitConverter.GetBytes(readCount), 0, pdu.Data, currentIndex, 2);
+			Array.Copy(BitConverter.GetBytes(ChangeEndian(readCount)), 0, pdu.Data, currentIndex, 2);
 			currentIndex += 2;
-			Array.Copy(BitConverter.GetBytes(writeAddress), 0, pdu.Data, currentIndex, 2);
+			Array.Copy(BitConverter.GetBytes(ChangeEndian(writeAddress)), 0, pdu.Data, currentIndex, 2);
 			currentIndex += 2;
-			Array.Copy(BitConverter.GetBytes(data.Length), 0, pdu.Data, currentIndex, 2);
+			Array.Copy(BitConverter.GetBytes(ChangeEndian((ushort)data.Length)), 0, pdu.Data, currentIndex, 2);
 			currentIndex += 2;
 			pdu.Data[currentIndex] = (byte)(data.Length * 2);
 			currentIndex += 1;
 			for (int i = 0; i < data.Length; i++)
 			{
-				Array.Copy(BitConverter.GetBytes(data[i]), 0, pdu.Data, currentIndex, 2);
+				Array.Copy(BitConverter.GetBytes(ChangeEndian(data[i])), 0, pdu.Data, currentIndex, 2);
 				currentIndex += 2;
 			}
 
@@ -304,32 +304,32 @@ namespace Garribex.MilliKModbus
 			ushort[] retVals = new ushort[readCount];
 			for (int i = 0, j = 1; i < readCount; i++, j += 2)
 			{
-				retVals[i] = BitConverter.ToUInt16(pdu.Data, j);
+				retVals[i] = (ushort)((pdu.Data[j] << 8) + pdu.Data[j + 1]);
 			}
 			return retVals;
 		}
 
 		public ushort[] ReadFIFOQueue(ushort address)
 		{
-			Pdu pdu = new Pdu(0x18, BitConverter.GetBytes(address));
+			Pdu pdu = new Pdu(0x18, BitConverter.GetBytes(ChangeEndian(address)));
 			pdu = SendPdu(pdu);
 			if (pdu.Data.Length < 4)
 				throw new Exception("Incorrect data length received");
 			int index = 0;
-			ushort value = BitConverter.ToUInt16(pdu.Data, index);
+			ushort value = ChangeEndian(BitConverter.ToUInt16(pdu.Data, index));
 			index += 2;
 			// The first word must equal the number of bytes that follow it. The second word is the
 			// count of queued registers read after it.
 			if (value != pdu.Data.Length - 2)
 				throw new Exception("Incorrect data length received");
 
-			value = BitConverter.ToUInt16(pdu.Data, index);
+			value = ChangeEndian(BitConverter.ToUInt16(pdu.Data, index));
 			index += 2;
 
 			ushort[] retVals = new ushort[value];
 			for (int i = 0; i < value; i++)
 			{
-				retVals[i] = BitConverter.ToUInt16(pdu.Data, index);
+				retVals[i] = ChangeEndian(BitConverter.ToUInt16(pdu.Data, index));
 				index += 2;
 			}
 
@@ -473,7 +473,7 @@ namespace Garribex.MilliKModbus
 
 		public virtual void ReadCommEventCounter(out ushort status, out ushort eventCount)
 		{
-			Pdu requestPdu = new Pdu(7);
+			Pdu requestPdu = new Pdu(11);
 			Pdu readPdu = SendPdu(requestPdu);
 
 			if (readPdu.Data.Length != 4)
@@ -488,7 +488,7 @@ namespace Garribex.MilliKModbus
 			Pdu requestPdu = new Pdu(12);
 			Pdu readPdu = SendPdu(requestPdu);
 
-			if (readPdu.Data.Length != 0)
+			if (readPdu.Data.Length == 0)
 				throw new Exception("Incorrect data length received");
 
 			if (readPdu.Data.Length != readPdu.Data[0] + 1)
@@ -826,14 +826,14 @@ namespace Garribex.MilliKModbus
 
 		public static byte CalculateLrc(byte[] data, int offset, int length)
 		{
-			// The sum wraps modulo 256 in a byte. Subtracting it from 0xFF gives its ones'
-			// complement. For bytes 0x01 and 0x02 the sum is 0x03 and the result is 0xFC.
+			// The sum wraps modulo 256 in a byte. Subtracting it from 0xFF and adding one gives its
+			// two's complement. For bytes 0x01 and 0x02 the sum is 0x03 and the result is 0xFD.
 			byte lrc = 0;
-			for (int i = offset; i < length; i++)
+			for (int i = offset; i < offset + length; i++)
 			{
 				lrc += data[i];
 			}
-			return (byte)(byte.MaxValue - lrc);
+			return (byte)(byte.MaxValue - lrc + 1);
 		}
 	}
 }
