@@ -234,7 +234,7 @@ namespace Garribex.MilliKModbus
 					buffer = new string(ascii.GetChars(data));
 
 					// Get the LRC value and check it...
-					lrcValue = byte.Parse(buffer.Substring(buffer.Length - 5, 2),
+					lrcValue = byte.Parse(buffer.Substring(buffer.Length - 4, 2),
 						System.Globalization.NumberStyles.HexNumber);
 					// The LRC covers the hex text between ':' and the LRC itself.
 					if (lrcValue != Lrc.CalculateLrc(data, 1, data.Length - 5))
