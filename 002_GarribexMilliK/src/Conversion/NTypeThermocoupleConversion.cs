@@ -160,8 +160,8 @@ namespace Garribex.MilliK.Conversion
             {
                 this.TemperatureInRange(this.coldJunctionTemperature, out coldJunctionRange);
                 coldJunctionCoefficients = this.rangeCoefficients[coldJunctionRange];
-                // The junction EMF here includes the deviation term, whereas ToMeasurement
-                // subtracts only the reference term.
+                // The junction EMF here includes the deviation term, as does the one that
+                // ToMeasurement subtracts.
                 measurement += this.ConversionEquation(coldJunctionCoefficients, this.coldJunctionTemperature);
             }
 
@@ -195,7 +195,9 @@ namespace Garribex.MilliK.Conversion
                 {
                     return double.NaN;
                 }
-                retVal -= ColdJunctionEquation(referenceCoefficients[coldJunctionRange], this.coldJunctionTemperature);
+                int deviationRange;
+                this.TemperatureInRange(this.coldJunctionTemperature, out deviationRange);
+                retVal -= this.ConversionEquation(this.rangeCoefficients[deviationRange], this.coldJunctionTemperature);
 
             }
 
