@@ -211,12 +211,12 @@ namespace Garribex.MilliK.Conversion
             double max = maximumMeasured;
             if (lastRange) max += .001;
 
+            // For an inverse range the in-bounds test is done against the swapped limits, so a
+            // value exactly on a limit is reported as inside.
+            if (InverseFunction) { double swap = min; min = max; max = swap; }
+
             if (measurement < min) valid = false;
             else if (measurement > max) valid = false;
-
-            // For an inverse range the in-bounds test is done against the swapped limits and the
-            // result flipped. Note that a value exactly on a limit is then reported as outside.
-            if (InverseFunction) valid = !valid;
 
             return valid;
         }
