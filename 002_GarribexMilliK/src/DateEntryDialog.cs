@@ -8,8 +8,9 @@ namespace Garribex.MilliK
 {
     /// <summary>
     /// Dialog for choosing a date, with optional time and format fields. Items in the selection
-    /// menu are always indexed by the field constants below, so time fields exist only when
-    /// EnterTime is set and the format field only when EnterFormat is set.
+    /// menu are indexed by the field constants below, except that format takes index 3 when time
+    /// fields are absent; time fields exist only when EnterTime is set and the format field only
+    /// when EnterFormat is set.
     /// </summary>
     public class DateEntryDialog : Form
     {
@@ -27,8 +28,8 @@ namespace Garribex.MilliK
         // field indexes
         private const int YEAR = 0;
         /// <summary>
-        /// Format sits at index 6 and so requires time fields at 3 to 5; with EnterFormat but not
-        /// EnterTime the menu has only four items.
+        /// Format sits at index 6 after the time fields at 3 to 5; with EnterFormat but not
+        /// EnterTime the menu has only four items and format sits at index 3.
         /// </summary>
         private const int MONTH = 1;
         private const int DAY = 2;
@@ -370,7 +371,7 @@ namespace Garribex.MilliK
             {
                 // Format is only changed when the field is shown; otherwise the preset value is
                 // returned unchanged.
-                this.format = this.selectionMenu.Items[6];
+                this.format = this.selectionMenu.Items[this.MenuIndex(FORMAT)];
             }
 
             this.DialogResult = DialogResult.OK;
@@ -383,7 +384,7 @@ namespace Garribex.MilliK
         /// </summary>
         private void OnEditSelection(object sender, Garribex.MilliKControls.SelectionEditEventArgs e)
         {
-            switch (e.Index)
+            switch (this.FieldOf(e.Index))
             {
                 case YEAR:
                     this.EditSelection(YEAR, this.years, this.tr("Please select a year"), null);
@@ -404,7 +405,7 @@ namespace Garribex.MilliK
                     this.EditSelection(SECOND, this.seconds, this.tr("Please select a seconds"), null);
                     break;
                 case FORMAT:
-                    this.EditSelection(FORMAT, this.formats, this.tr("Please select a format"), null);
+                    this.EditSelection(this.MenuIndex(FORMAT), this.formats, this.tr("Please select a format"), null);
                     break;
             }
             
@@ -424,7 +425,7 @@ namespace Garribex.MilliK
             int month = int.Parse(this.selectionMenu.Items[MONTH]);
             int year = int.Parse(this.selectionMenu.Items[YEAR]);
 
-            switch (e.Index)
+            switch (this.FieldOf(e.Index))
             {
                 case YEAR:
                     minimum = 1999;
@@ -455,11 +456,11 @@ namespace Garribex.MilliK
                     break;
             }
 
-            if (e.Index == FORMAT)
+            if (this.FieldOf(e.Index) == FORMAT)
             {
                 // Formats toggle regardless of the step's sign or size.
-                this.selectionMenu.Items[FORMAT] = this.selectionMenu.Items[FORMAT] == this.formats[0] ? this.formats[1] : this.formats[0];
-                this.selectionMenu.UpdateItem(FORMAT);
+                this.selectionMenu.Items[e.Index] = this.selectionMenu.Items[e.Index] == this.formats[0] ? this.formats[1] : this.formats[0];
+                this.selectionMenu.UpdateItem(e.Index);
             }
 
             // deal with method cycling
@@ -571,7 +572,7 @@ namespace Garribex.MilliK
             }
             if (this.enterFormat)
             {
-                this.selectionMenu.Items[FORMAT] = this.format;
+                this.selectionMenu.Items[this.MenuIndex(FORMAT)] = this.format;
             }
             this.selectionMenu.Refresh();
         }
@@ -685,6 +686,18 @@ namespace Garribex.MilliK
         private string tr(string key)
         {
             return Localisation.Instance[key];
+        }
+
+        // maps a menu index to its field constant
+        private int FieldOf(int index)
+        {
+            return (!this.enterTime && index == HOUR) ? FORMAT : index;
+        }
+
+        // maps a field constant to its menu index
+        private int MenuIndex(int field)
+        {
+            return (!this.enterTime && field == FORMAT) ? HOUR : field;
         }
 
         // method for management of each item
