@@ -94,6 +94,41 @@ namespace Garribex.MilliK.Tests
             }
         }
 
+        [Fact]
+        public void AFailedReadingEndsThePassWithItsMessageAndKeepsTheOldGain()
+        {
+            double oldGain = Wrapper.GetCalibrationResistanceGain(0, false);
+            File.WriteAllText(readings, "1 999\n");
+            using (CalibrationForm form = new CalibrationForm())
+            {
+                bool accepted = true;
+                List<string> messages = Answering(() => accepted = CalibrationPass(form, ResistanceChannel(), "100.02000", SenseCurrent.OneMilliAmp));
+
+                Assert.False(accepted);
+                Assert.Equal(new[] { "Unable to calibrate due to failed reading." }, messages);
+                Assert.Equal(oldGain, Wrapper.GetCalibrationResistanceGain(0, false), 12);
+            }
+        }
+
+        [Fact]
+        public void ReferenceJunctionCalibrationKeepsTheChannelsOwnThermometerAndUnits()
+        {
+            Configuration.Instance.Thermometers.Add("RJ Type K", new Thermometer { Name = "RJ Type K", Type = ThermometerType.Thermocouple, Conversion = Configuration.Instance.CreateConversion("Type K") });
+            Channel channel = Configuration.Instance.Channels[0];
+            channel.ThermometerName = "RJ Type K";
+            channel.Units = Units.C;
+            File.WriteAllText(readings, "1 0.0100\n");
+            using (CalibrationForm form = new CalibrationForm())
+            {
+                SelectionMenu menu = (SelectionMenu)typeof(CalibrationForm).GetField("rjSelectionMenu2", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                menu.Items[0] = "25";
+                Answering(() => Call(form, "CalibrateRjSensor", channel));
+            }
+
+            Assert.Equal("RJ Type K", channel.ThermometerName);
+            Assert.Equal(Units.C, channel.Units);
+        }
+
         [Theory]
         [InlineData(1, "5678", "4321", "4321", "Password changed successfully")]
         [InlineData(0, "1234", "9876", "9876", "Password changed successfully")]

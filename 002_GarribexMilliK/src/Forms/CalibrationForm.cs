@@ -1165,7 +1165,15 @@ namespace Garribex.MilliK.Forms
                 // Seconds.
                 this.progressBar.Value = (current == SenseCurrent.OnePointFourOneFourMilliAmp ? Seconds : 0) +
                     Math.Min((int)(DateTime.Now - startTime).TotalSeconds, Seconds);
-                double reading = channel.GetReading(false, true).Reading;
+                ReadingResult readingResult = channel.GetReading(false, true);
+                if (!readingResult.HasValue)
+                {
+                    WarningDialog.Show(tr("Unable to calibrate due to failed reading."), tr("Calibration Failed"),
+                        WarningDialogButtons.OK, WarningDialogIcon.Error, Localisation.Instance.strings);
+                    Wrapper.SetCalibrationResistanceGain(resistanceIndex, highMode, adjustmentOld, this.resistanceMenu.Items[1]);
+                    return false;
+                }
+                double reading = readingResult.Reading;
 
                 if (!ignoreFirst)
                 {
@@ -1454,9 +1462,10 @@ namespace Garribex.MilliK.Forms
 
         private void CalibrateRjSensor(Channel channel)
         {
-            channel.IsEnabled = true;
-            channel.ThermometerName = "Default Thermocouple";
-            channel.Units = Units.mV;
+            Channel testChannel = new Channel(channel.ChannelIndex);
+            testChannel.IsEnabled = true;
+            testChannel.ThermometerName = "Default Thermocouple";
+            testChannel.Units = Units.mV;
             double rjcOffsetOld = Wrapper.GetCalibrationRjcOffset(channel.ChannelNumber);
             // The reference-junction offset is zeroed while sampling so the measured voltage is
             // uncorrected. The entered type, serial number and info text are written with it and
@@ -1472,7 +1481,7 @@ namespace Garribex.MilliK.Forms
             while ((DateTime.Now - startTime).TotalSeconds <= Seconds)
             {
                 this.progressBar.Value = Math.Min((int)(DateTime.Now - startTime).TotalSeconds, Seconds);
-                ReadingResult readingResult = channel.GetReading(false, false);
+                ReadingResult readingResult = testChannel.GetReading(false, false);
                 if (readingResult.HasValue)
                 {
                     if (!ignoreFirst)
