@@ -252,6 +252,7 @@ namespace Garribex.MilliK.Forms
 
 			// copy all the files in the logs folder to the selected USB drive
 			int copyCounter = 0;
+			int failCounter = 0;
 			using (ProgressDialog backupDialog = new ProgressDialog())
 			{
 				backupDialog.Title = tr("Backup Logged Data");
@@ -335,18 +336,22 @@ namespace Garribex.MilliK.Forms
 						try
 						{
 							// Overwrite is passed as true because the clash was already resolved
-							// above; a file that fails to copy is skipped silently and not
-							// counted.
+							// above; a file that fails to copy is skipped and counted as
+							// failed.
 							System.IO.File.Copy(fromPath, toPath, true);
 							copyCounter ++;
 						}
-						catch {}
+						catch { failCounter ++; }
 					}
 					i++;
 					backupDialog.Value = i;
 					Application.DoEvents();
 				}
 				backupDialog.Close();
+			}
+			if (failCounter > 0)
+			{
+				WarningDialog.Show(String.Format(tr("{0} files could not be copied"), failCounter), tr("Backup Failed"), WarningDialogButtons.OK, WarningDialogIcon.Warning,  Localisation.Instance.strings);
 			}
 			if (copyCounter > 0)
 			{
