@@ -42,16 +42,19 @@ public partial class MultiPanel : UserControl, IDataPanel
         // The event may be raised off the UI thread, so OnInitialise is marshalled through Invoke.
         // Exceptions are swallowed, for example when the handle does not exist yet or the control
         // is already disposed.
-        acquisition.Local += (sender, args) =>
+        acquisition.Local += OnLocal;
+        Disposed += (s, e) => acquisition.Local -= OnLocal;
+    }
+
+    private void OnLocal(object sender, EventArgs args)
+    {
+        try
         {
-            try
-            {
-                Invoke(new Action(OnInitialise));
-            }
-            catch
-            {
-            }
-        };
+            Invoke(new Action(OnInitialise));
+        }
+        catch
+        {
+        }
     }
 
     public MultiPanel(bool logging)
@@ -103,8 +106,14 @@ public partial class MultiPanel : UserControl, IDataPanel
         var channelNames = allChannels.FindAll(o => o.IsEnabled).Select(o => o.Name.Replace(@"Channel", channelText)).ToList();
         this.channelSelectionButton.Items = channelNames;
 
+        if (!allChannels.Any(o => o.IsEnabled))
+        {
+            channelTable.Clear();
+            return;
+        }
+
         // Steps forward from the stored index, wrapping to 0, until an enabled channel is found.
-        // This loops forever if no channel is enabled.
+        // The check above ensures at least one channel is enabled.
         while (!allChannels[selectedChannel].IsEnabled)
         {
             selectedChannel++;
