@@ -49,9 +49,10 @@ namespace Garribex.MilliK.Forms
                     }
                 }
 
-                // SelectedItem is given the raw name while items were added capitalised;
-                // ChangeLanguage matches the selection against the raw names.
-                this.commandMenu.SelectedItem = Localisation.Instance.Names[Localisation.Instance.SelectedLanguage];
+                // SelectedItem is given the name capitalised as the items were added;
+                // ChangeLanguage matches the selection against the capitalised names.
+                var selectedName = Localisation.Instance.Names[Localisation.Instance.SelectedLanguage];
+                this.commandMenu.SelectedItem = char.ToUpper(selectedName[0]) + selectedName.Substring(1);
             }
 
             this.commandMenu.KeyDown += new KeyEventHandler(this.OnKeyDown);
@@ -120,7 +121,8 @@ namespace Garribex.MilliK.Forms
             var selectedLanguage = -1;
             for (var i = 0; i < Localisation.Instance.LanguageCount; i++)
             {
-                if (Localisation.Instance.Names[i] == selectedLanguageName)
+                var name = Localisation.Instance.Names[i];
+                if (name.Length > 0 && char.ToUpper(name[0]) + name.Substring(1) == selectedLanguageName)
                 {
                     selectedLanguage = i;
                     break;
