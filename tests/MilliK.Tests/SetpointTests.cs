@@ -99,6 +99,13 @@ namespace Garribex.MilliK.Tests
                 steps.Items[1] = "60";
                 Press(form, Keys.F4);
 
+                // A new profile under a name already used is refused with a message.
+                Call(form, "OnExecuteCommand", form, new CommandEventArgs(0, ""));
+                name.Items[0] = "test A";
+                steps.Items[0] = "35";
+                Answer(() => Press(form, Keys.F4), f => f.DialogResult = DialogResult.OK);
+                Assert.Equal(2, Configuration.Instance.SetpointTemperatureProfiles.Count);
+
                 Answer(() => Call(form, "OnExecuteCommand", form, new CommandEventArgs(1, "")), Pick("test A"));
                 Assert.Equal("On Save", steps.Labels[0]);
                 Assert.Equal("40", steps.Items[1]);

@@ -107,6 +107,11 @@ namespace Garribex.MilliK.Forms
                             {
                                 if (ValidateProfile() == true)
                                 {
+                                    if (configuration.SetpointTemperatureProfiles.ContainsKey(selectionMenu1.Items[0]))
+                                    {
+                                        WarningDialog.Show(tr("A profile with this name already exists"), tr("Could not save"), WarningDialogButtons.OK, WarningDialogIcon.Error, Localisation.Instance.strings);
+                                        break;
+                                    }
                                     EndEdit();
                                     // Add is keyed by name, so it runs after EndEdit has copied
                                     // the edited name onto the profile. The key is the name at the
@@ -158,7 +163,7 @@ namespace Garribex.MilliK.Forms
                             {
                                 if (WarningDialog.Show(tr("Are you sure you want to remove this profile ?"), tr("Warning"), WarningDialogButtons.YesNo, WarningDialogIcon.Exclamation, Localisation.Instance.strings) == DialogResult.Yes)
                                 {
-                                    configuration.SetpointTemperatureProfiles.Remove(profile.Name);
+                                    configuration.SetpointTemperatureProfiles.Remove(configuration.SetpointTemperatureProfiles.First(o => o.Value == profile).Key);
                                     configuration.SaveConfiguration();
                                     ShowMenuPanel();
                                 }
