@@ -34,15 +34,18 @@ namespace Garribex.MilliK.Forms
             // Local may be raised off the UI thread, so the refresh is marshalled with Invoke.
             // Exceptions are swallowed, for example when the handle is not yet created or already
             // disposed.
-            Acquisition.Instance.Local += (sender, args) =>
+            Acquisition.Instance.Local += OnLocal;
+            Disposed += (s, e) => Acquisition.Instance.Local -= OnLocal;
+        }
+
+        private void OnLocal(object sender, EventArgs args)
+        {
+            try
             {
-                try
-                {
-                    Invoke(new Action(OnInitialise));
-                }
-                catch { }
-                return;
-            };
+                Invoke(new Action(OnInitialise));
+            }
+            catch { }
+            return;
         }
 
         public SinglePanel(bool logging)
