@@ -36,6 +36,7 @@ namespace Garribex.MilliK.Forms
         private string[] temperaturesCopy;
         private string[] voltagesCopy;
         private List<DeviationEntry> deviationEntriesCopy = new List<DeviationEntry>();
+        private List<DeviationEntry> deviationEntriesSnapshot = new List<DeviationEntry>();
         private Mode mode;
         private ThermocoupleConversion conversion;
 
@@ -118,7 +119,8 @@ namespace Garribex.MilliK.Forms
                     switch (e.KeyCode)
                     {
                         case Keys.F1:
-                            // This restores the text snapshot taken in ShowDataPairsPanel.
+                            // This restores the snapshots taken in ShowDataPairsPanel.
+                            deviationEntriesCopy = deviationEntriesSnapshot;
                             selectionMenu3.Labels = new List<string>(temperaturesCopy);
                             selectionMenu3.Items = new List<string>(voltagesCopy);
                             ShowHeaderPanel();
@@ -299,6 +301,7 @@ namespace Garribex.MilliK.Forms
             // These snapshots let F1 undo the changes to the displayed pairs.
             temperaturesCopy = selectionMenu3.Labels.ToArray();
             voltagesCopy = selectionMenu3.Items.ToArray();
+            deviationEntriesSnapshot = deviationEntriesCopy.Select(o => new DeviationEntry(o.Temperature, o.Voltage)).ToList();
             SetButtonText("Cancel", "Delete", "", "OK");
 
             headerPanel.Visible = false;
