@@ -507,7 +507,7 @@ namespace Garribex.MilliK.Instrument
 						// thermometer without that conversion.
 						if ((genericConversion != "") && Configuration.Instance.GetConversionTypes(thermometer.Type, true).Contains(genericConversion))
 						{
-							thermometer.Conversion = Configuration.Instance.CreateConversion(genericConversion);
+							genericThermometer.Conversion = Configuration.Instance.CreateConversion(genericConversion);
 						}
 
 						return genericThermometer;
@@ -572,9 +572,8 @@ namespace Garribex.MilliK.Instrument
 			get { return samples; }
 			set
 			{
-				// This tests the current field rather than the incoming value, so the range check
-				// applies to the value already stored.
-				if (samples < 1 || samples > 100)
+				// The incoming value must lie in the range 1 to 100.
+				if (value < 1 || value > 100)
 				{
 					throw new ArgumentOutOfRangeException("value", "The number of samples per reading must be in the range 1 to 100.");
 				}
