@@ -321,6 +321,7 @@ namespace Garribex.MilliK.Instrument
             // Clear config
             channels.Clear();
             virtualChannels.Clear();
+            allChannels.Clear();
             thermometers.Clear();
             milliScanners.Clear();
 
@@ -577,6 +578,7 @@ namespace Garribex.MilliK.Instrument
                 // Ratio channels are rebuilt to point at the channel objects just loaded, using
                 // the same numbering as SetToDefault.
                 virtualChannels.Clear();
+                allChannels.Clear();
 
                 int virtualIndex = channels.Count;
 
