@@ -99,7 +99,7 @@ namespace Garribex.MilliK
 
                     string text = myFile.ReadLine();
 
-                    return text;
+                    return text ?? _defaultLanguage;
                 }
             }
             catch (Exception)
