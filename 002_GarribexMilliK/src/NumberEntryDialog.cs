@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Drawing.Printing;
+using System.Globalization;
 using System.IO.Ports;
 using System.Linq;
 using System.Text;
@@ -276,7 +277,7 @@ namespace Garribex.MilliK
             {
                 // Shows the starting value in the caller's Format. Because firstKeystroke is set,
                 // the first digit replaces it.
-                readout = ((double)value).ToString(format);
+                readout = ((double)value).ToString(format, CultureInfo.InvariantCulture);
 
                 // A non-negative minimum hides minus, and OnKeyDown checks focusValid[10], so
                 // neither a click nor a key can type it, not even after E.
@@ -658,7 +659,7 @@ namespace Garribex.MilliK
             {
                 try
                 {
-                    value = double.Parse(readout);
+                    value = double.Parse(readout, CultureInfo.InvariantCulture);
                 }
                 catch
                 {
