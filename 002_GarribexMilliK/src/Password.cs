@@ -162,11 +162,14 @@ namespace Garribex.MilliK
             {
                 using (StreamReader sr = new StreamReader(fs))
                 {
-                    userPassword = sr.ReadLine();
-                    userPassword = Decrypt(userPassword, xteaKey);
+                    string readUserPassword = sr.ReadLine();
+                    readUserPassword = Decrypt(readUserPassword, xteaKey);
 
-                    calibrationPassword = sr.ReadLine();
-                    calibrationPassword = Decrypt(calibrationPassword, xteaKey);
+                    string readCalibrationPassword = sr.ReadLine();
+                    readCalibrationPassword = Decrypt(readCalibrationPassword, xteaKey);
+
+                    userPassword = readUserPassword;
+                    calibrationPassword = readCalibrationPassword;
                 }
             }
         }
