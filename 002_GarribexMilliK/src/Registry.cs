@@ -115,6 +115,12 @@ namespace Garribex.MilliK
             byte[] pData = new byte[arraySize];
             Int32 type = 0;
             UInt32 lret = RegQueryValueEx(handle, name, 0, ref type, pData, ref arraySize);
+            if (lret != 0 && arraySize > pData.Length)
+            {
+                // The buffer was too small; arraySize now holds the required size.
+                pData = new byte[arraySize];
+                lret = RegQueryValueEx(handle, name, 0, ref type, pData, ref arraySize);
+            }
 
             // if the Registry.read succeeded
             if (lret == 0)
