@@ -74,7 +74,12 @@ namespace Garribex.MilliK.Tests
 
                     // An error longer than the 64-byte postbox still gets its reply, and the link goes on.
                     Assert.StartsWith("Error: Minimum temperature must always be less than", client.Ask("MINIMUM 1 5000"));
+                    client.Send("CONVERSION 1 ITS90");
                     Assert.Equal("1", client.Ask("FIND_PROBE? Remote-PRT"));
+
+                    // A query answers for a probe that a channel uses, which setters refuse.
+                    Configuration.Instance.Channels[0].ThermometerName = "Remote-PRT";
+                    Assert.Equal("T<WTP", client.Ask("ITS90_FORM? 1"));
                 }
 
                 Assert.Contains("<name>Remote-PRT</name>", File.ReadAllText(DeviceDetails.ConfigurationPath));

@@ -1083,11 +1083,6 @@ namespace Garribex.MilliK.Remote
 
                     var thermometer = GetThermometer(command.ProbeIndex);
 
-                    if (Configuration.Instance.Channels.Any(c => c.ThermometerName == thermometer.Name))
-                    {
-                        return "Error: Cannot modify or delete a probe that is in use";
-                    }
-
                     var conversion = thermometer.Conversion;
                     if (conversion == null)
                     {
