@@ -61,7 +61,6 @@ namespace Garribex.MilliK
 		/// </summary>
 		[DllImport("coredll.dll")]
 		public extern static short GetKeyState(int keyCode); 
-		private const string passwordFill="******************************";
 		/// <summary>
 		/// Static, so it is shared by every instance of the dialog. Each constructor overwrites it
 		/// from the system key state, so a toggle inside one dialog does not carry into the next
@@ -141,10 +140,8 @@ namespace Garribex.MilliK
 			set {
 				text = value;
 				if (passwordInput) {
-					// Masked readout shows one asterisk per character, cut from passwordFill.
-					// Substring requires the text length to stay within passwordFill's 30
-					// characters.
-					readoutLabel.Text = passwordFill.Substring (0, text.Length);
+					// Masked readout shows one asterisk per character, whatever the text length.
+					readoutLabel.Text = new string ('*', text.Length);
 				} else {
 					readoutLabel.Text = value;
 				}
@@ -187,7 +184,7 @@ namespace Garribex.MilliK
 				if (passwordInput) {
 					// Masking is applied at once when turned on. Turning it off does not rewrite
 					// the readout; plain text appears on the next Text assignment.
-					readoutLabel.Text = passwordFill.Substring (0, Text.Length);
+					readoutLabel.Text = new string ('*', Text.Length);
 				}
 			}
 		}
