@@ -1082,10 +1082,8 @@ namespace Garribex.MilliK
 				Garribex.MilliK.Instrument.Configuration.Instance.Thermometers.Remove(oldName);
 				Garribex.MilliK.Instrument.Configuration.Instance.Thermometers.Add(thermometer.Name, thermometer);
 
-				// Only the first channel that refers to the old name is repointed. Any other
-				// channel that uses the same name keeps the stale name.
-				Channel channel 			= Garribex.MilliK.Instrument.Configuration.Instance.Channels.FirstOrDefault(c => c.ThermometerName == oldName);
-				if (channel != null)
+				// Every channel that refers to the old name is repointed.
+				foreach (Channel channel in Garribex.MilliK.Instrument.Configuration.Instance.Channels.Where(c => c.ThermometerName == oldName).ToList())
 				{
 					channel.ThermometerName = thermometer.Name;
 				}
@@ -1141,12 +1139,12 @@ namespace Garribex.MilliK
 			// The range is written into the conversion before the monotonic check, because
 			// IsMonotonic tests over RangeCoefficients[0]. A failed check therefore leaves the new
 			// limits on the conversion, even though Save is refused.
-			if (thermometer.Conversion is CvDConversion)
+			if (conversion is CvDConversion)
 			{
-				thermometer.Conversion.RangeCoefficients[0].MinimumTemperature = double.Parse(selectionMenu.Items[MINIMUMTEMP]);
-				thermometer.Conversion.RangeCoefficients[0].MaximumTemperature = double.Parse(selectionMenu.Items[MAXIMUMTEMP]);
+				conversion.RangeCoefficients[0].MinimumTemperature = double.Parse(selectionMenu.Items[MINIMUMTEMP]);
+				conversion.RangeCoefficients[0].MaximumTemperature = double.Parse(selectionMenu.Items[MAXIMUMTEMP]);
 
-				CvDConversion cvdConversion = thermometer.Conversion as CvDConversion;
+				CvDConversion cvdConversion = conversion as CvDConversion;
 
 				if (!cvdConversion.IsMonotonic())
 				{
@@ -1156,12 +1154,12 @@ namespace Garribex.MilliK
 				}
 				return true;
 			}
-			if (thermometer.Conversion is SteinhartHartConversion)
+			if (conversion is SteinhartHartConversion)
 			{
-				thermometer.Conversion.RangeCoefficients[0].MinimumTemperature = double.Parse(selectionMenu.Items[MINIMUMTEMP]);
-				thermometer.Conversion.RangeCoefficients[0].MaximumTemperature = double.Parse(selectionMenu.Items[MAXIMUMTEMP]);
+				conversion.RangeCoefficients[0].MinimumTemperature = double.Parse(selectionMenu.Items[MINIMUMTEMP]);
+				conversion.RangeCoefficients[0].MaximumTemperature = double.Parse(selectionMenu.Items[MAXIMUMTEMP]);
 
-				SteinhartHartConversion ssConversion = thermometer.Conversion as SteinhartHartConversion;
+				SteinhartHartConversion ssConversion = conversion as SteinhartHartConversion;
 
 				if (!ssConversion.IsMonotonic())
 				{
@@ -1171,12 +1169,12 @@ namespace Garribex.MilliK
 				}
 				return true;
 			}
-			if (thermometer.Conversion is PolynomialConversion)
+			if (conversion is PolynomialConversion)
 			{
-				thermometer.Conversion.RangeCoefficients[0].MinimumTemperature = double.Parse(selectionMenu.Items[MINIMUMTEMP]);
-				thermometer.Conversion.RangeCoefficients[0].MaximumTemperature = double.Parse(selectionMenu.Items[MAXIMUMTEMP]);
+				conversion.RangeCoefficients[0].MinimumTemperature = double.Parse(selectionMenu.Items[MINIMUMTEMP]);
+				conversion.RangeCoefficients[0].MaximumTemperature = double.Parse(selectionMenu.Items[MAXIMUMTEMP]);
 
-				PolynomialConversion pConversion = thermometer.Conversion as PolynomialConversion;
+				PolynomialConversion pConversion = conversion as PolynomialConversion;
 
 				if (!pConversion.IsMonotonic())
 				{
@@ -1186,10 +1184,10 @@ namespace Garribex.MilliK
 				}
 				return true;
 			}
-			if (thermometer.Conversion is LinearConversion)
+			if (conversion is LinearConversion)
 			{
-				thermometer.Conversion.RangeCoefficients[0].MinimumTemperature = double.Parse(selectionMenu.Items[MINIMUMTEMP]);
-				thermometer.Conversion.RangeCoefficients[0].MaximumTemperature = double.Parse(selectionMenu.Items[MAXIMUMTEMP]);
+				conversion.RangeCoefficients[0].MinimumTemperature = double.Parse(selectionMenu.Items[MINIMUMTEMP]);
+				conversion.RangeCoefficients[0].MaximumTemperature = double.Parse(selectionMenu.Items[MAXIMUMTEMP]);
 				return true;
 			}
 
