@@ -169,14 +169,27 @@ namespace Garribex.MilliK.Update
             string measurementSystemUpdate = updateFile;
             string measurementSystemMilliK = milliKFolder + "\\" + "MeasurementSystem.dll";
             string measurementSystemBack = milliKFolder + "\\" + "MeasurementSystem.bak";
+            bool backedUp = false;
             try
             {
                 File.Delete(measurementSystemBack);
                 File.Move(measurementSystemMilliK, measurementSystemBack);
+                backedUp = true;
                 File.Copy(measurementSystemUpdate, measurementSystemMilliK, true);
             }
             catch
             {
+                if (backedUp)
+                {
+                    try
+                    {
+                        File.Delete(measurementSystemMilliK);
+                        File.Move(measurementSystemBack, measurementSystemMilliK);
+                    }
+                    catch
+                    {
+                    }
+                }
                 WarningDialog.Show("Unable to update measurement system", "Update Error", WarningDialogButtons.OK, WarningDialogIcon.Warning, Localisation.Instance.strings);
             }
         }
