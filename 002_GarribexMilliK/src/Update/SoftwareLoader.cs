@@ -225,15 +225,27 @@ namespace Garribex.MilliK.Update
       string source = this.updateFile;
       string destination = this.milliKFolder + "\\MilliK.exe"; ;
       string backup = this.milliKFolder + "\\MilliK.bak";
+      bool moved = false;
 
       try
       {
         File.Delete(backup);
         File.Move(destination, backup);
+        moved = true;
         File.Copy(source, destination, true);
       }
       catch
       {
+        if (moved)
+        {
+          try
+          {
+            File.Copy(backup, destination, true);
+          }
+          catch
+          {
+          }
+        }
         Garribex.MilliKControls.WarningDialog.Show("Unable to update milliK",
             "Update Error", Garribex.MilliKControls.WarningDialogButtons.OK,
             Garribex.MilliKControls.WarningDialogIcon.Error, Garribex.MilliK.Localisation.Instance.strings);
@@ -254,6 +266,16 @@ namespace Garribex.MilliK.Update
         }
         catch
         {
+          if (!File.Exists(destination) && File.Exists(backup))
+          {
+            try
+            {
+              File.Move(backup, destination);
+            }
+            catch
+            {
+            }
+          }
           Garribex.MilliKControls.WarningDialog.Show("Unable to update milliK control library",
             "Update Error", Garribex.MilliKControls.WarningDialogButtons.OK,
             Garribex.MilliKControls.WarningDialogIcon.Error, Garribex.MilliK.Localisation.Instance.strings); ;
@@ -275,6 +297,16 @@ namespace Garribex.MilliK.Update
         }
         catch
         {
+          if (!File.Exists(destination) && File.Exists(backup))
+          {
+            try
+            {
+              File.Move(backup, destination);
+            }
+            catch
+            {
+            }
+          }
           Garribex.MilliKControls.WarningDialog.Show("Unable to update milliK Modbus library",
             "Update Error", Garribex.MilliKControls.WarningDialogButtons.OK,
             Garribex.MilliKControls.WarningDialogIcon.Error, Garribex.MilliK.Localisation.Instance.strings); ;
