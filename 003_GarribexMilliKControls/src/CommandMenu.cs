@@ -35,7 +35,7 @@ namespace Garribex.MilliKControls
         public List<string> Items
         {
             get { return items; }
-            set { items = value; Invalidate(); }
+            set { items = value; selectedIndex = -1; selectedItem = null; Invalidate(); }
         }
 
         /// <summary>
