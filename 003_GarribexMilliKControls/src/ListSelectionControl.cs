@@ -75,8 +75,8 @@ namespace Garribex.MilliKControls
         }
 
         /// <summary>
-        /// Hit-tests against the rectangles recorded in the last paint. Entries that have never
-        /// been drawn have empty bounds and cannot match.
+        /// Hit-tests against the rectangles recorded in the last paint. Entries that were not
+        /// drawn in the last paint have empty bounds and cannot match.
         /// </summary>
         protected override void OnMouseDown(System.Windows.Forms.MouseEventArgs e)
         {
@@ -94,6 +94,7 @@ namespace Garribex.MilliKControls
             Font font1 = new Font("Symbol", 12f, FontStyle.Regular);
             if (this.items != null)
             {
+                Array.Clear(this.itemBounds, 0, this.itemBounds.Length);
                 StringFormat format1 = new StringFormat();
                 format1.Alignment = StringAlignment.Center;
                 Graphics graphics = pe.Graphics;
@@ -209,6 +210,8 @@ namespace Garribex.MilliKControls
                     if ((this.sorted && (this.items != null)))
                     {
                         Array.Sort<string>(this.items);
+                        Array.Clear(this.itemBounds, 0, this.itemBounds.Length);
+                        base.Invalidate();
                     }
                 }
             }
