@@ -41,9 +41,13 @@ namespace Garribex.MilliKControls
             get { return items; }
             set
             {
-                // Replacing the list leaves selectedIndex and selectedItem untouched, so they may
-                // no longer match the new items.
+                // Replacing the list clears the selection when its index lies beyond the new items.
                 items = value;
+                if (items != null && selectedIndex >= items.Count)
+                {
+                    selectedIndex = -1;
+                    selectedItem = null;
+                }
                 Invalidate();
             }
         }
