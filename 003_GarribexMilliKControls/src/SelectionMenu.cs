@@ -363,15 +363,16 @@ namespace Garribex.MilliKControls
                     format1.LineAlignment = StringAlignment.Center;
                     int num6 = num * this.itemHeight;
                     Brush brush7 = (index == this.selectedIndex) && (this.selectedSide == 1) ? backBrush : foreBrush;
-                    if (this.items[index].StartsWith(">"))
+                    string itemText = this.items[index] ?? "";
+                    if (itemText.StartsWith(">"))
                     {
                         RectangleF ef3 = new RectangleF((float) ((this.labelWidth + this.halfThickness) + 4), (float) (num6 - 1), (float) (this.textWidth - 8), (float) this.itemHeight);
-                        graphics.DrawString(this.items[index].Substring(1), font1, brush7, ef3, format1);
+                        graphics.DrawString(itemText.Substring(1), font1, brush7, ef3, format1);
                     }
                     else
                     {
                         RectangleF ef4 = new RectangleF((float) ((this.labelWidth + this.halfThickness) + 4), (float) num6, (float) (this.textWidth - 8), (float) this.itemHeight);
-                        graphics.DrawString(this.items[index], this.Font, brush7, ef4, format1);
+                        graphics.DrawString(itemText, this.Font, brush7, ef4, format1);
                     }
                 }
                 font1.Dispose();
@@ -545,7 +546,7 @@ namespace Garribex.MilliKControls
             {
                 // selectedItem follows the active column, so it holds label text when side 0 is
                 // active.
-                this.selectedItem = (this.selectedSide == 0) ? this.labels[this.selectedIndex] : this.items[this.selectedIndex];
+                this.selectedItem = (this.selectedSide == 0) ? ((this.selectedIndex < this.labels.Count) ? this.labels[this.selectedIndex] : "") : this.items[this.selectedIndex];
             }
             base.Invalidate();
         }
@@ -575,9 +576,9 @@ namespace Garribex.MilliKControls
                     {
                         break;
                     }
-                    // Writing the field directly clears the selection without triggering
-                    // validation or a repaint on the other menu.
-                    menu2.selectedIndex = -1;
+                    // Clearing through the property also resets SelectedItem and repaints the
+                    // other menu.
+                    menu2.SelectedIndex = -1;
                 }
             }
             else
@@ -708,6 +709,15 @@ namespace Garribex.MilliKControls
                 // The list is stored by reference. Later changes made through the caller's list
                 // show up only after the next repaint.
                 this.items = value;
+                if (this.selectedIndex >= this.items.Count)
+                {
+                    this.selectedIndex = -1;
+                    this.selectedItem = null;
+                }
+                if (this.startIndex >= this.items.Count)
+                {
+                    this.startIndex = 0;
+                }
                 base.Invalidate();
             }
         }
@@ -827,10 +837,14 @@ namespace Garribex.MilliKControls
                     throw new System.ArgumentOutOfRangeException("The selected index must be in the range -1 to one less than the number of items");
                 }
                 this.selectedIndex = value;
-                // Scrolls when the selection lies more than itemsToDraw rows below startIndex.
-                if ((this.selectedIndex - this.startIndex) > this.itemsToDraw)
+                // Scrolls when the selection lies outside the visible rows.
+                if ((this.itemsToDraw > 0) && ((this.selectedIndex - this.startIndex) >= this.itemsToDraw))
                 {
-                    this.startIndex = this.selectedIndex - this.itemsToDraw;
+                    this.startIndex = this.selectedIndex - this.itemsToDraw + 1;
+                }
+                else if ((this.selectedIndex != -1) && (this.selectedIndex < this.startIndex))
+                {
+                    this.startIndex = this.selectedIndex;
                 }
                 this.SelectionChanged();
             }
