@@ -18,6 +18,9 @@ namespace Garribex.MilliKControls
     {
       // This call is required by the Windows.Forms Designer.
       InitializeComponent();
+
+      // create the data array for the default rows and columns
+      this.data = new string[this.rows, this.columns];
     }
 
     protected override void Dispose( bool disposing)
@@ -298,8 +301,7 @@ namespace Garribex.MilliKControls
       }
       set
       {
-        // Writes are silently ignored until Rows or Columns has been set, because the data array
-        // is only created there.
+        // Writes are silently ignored while no data array exists.
         if( this.data == null )
           return;
 
