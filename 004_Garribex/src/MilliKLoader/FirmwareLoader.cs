@@ -141,14 +141,27 @@ namespace Garribex.MilliKLoader
             string backupFileName = MilliKFolder + "\\MeasurementSystem.bak";
 
             // Copy the update file to the backup location.
+            bool moved = false;
             try
             {
                 File.Delete(backupFileName);
                 File.Move(currentFileName, backupFileName);
+                moved = true;
                 File.Copy(updateFileName, currentFileName, true);
             }
             catch
             {
+                if (moved)
+                {
+                    try
+                    {
+                        File.Delete(currentFileName);
+                        File.Move(backupFileName, currentFileName);
+                    }
+                    catch
+                    {
+                    }
+                }
                 WarningDialog.Show(tr("Unable to update measurement system"), tr("Update Error"), WarningDialogButtons.OK, WarningDialogIcon.Exclamation, Localisation.Instance.strings);
             }
         }
