@@ -157,6 +157,7 @@ namespace Garribex.MilliKLoader
             string sourceFile = updateFile;
             string destFile = milliKFolder + "\\milliKStrings.txt";
             string bakFile = milliKFolder + "\\milliKStrings.bak";
+            bool backedUp = false;
             try
             {
                 // Backup the current file, then copy over the new one.
@@ -164,11 +165,24 @@ namespace Garribex.MilliKLoader
                 if (File.Exists(destFile))
                 {
                     File.Move(destFile, bakFile);
+                    backedUp = true;
                 }
                 File.Copy(sourceFile, destFile, true);
             }
             catch
             {
+                if (backedUp)
+                {
+                    try
+                    {
+                        // Put the previous table back in place.
+                        File.Delete(destFile);
+                        File.Move(bakFile, destFile);
+                    }
+                    catch
+                    {
+                    }
+                }
                 WarningDialog.Show(tr("Unable to update language"), tr("Update Error"), WarningDialogButtons.OK, WarningDialogIcon.Exclamation, Localisation.Instance.strings);
             }
 
