@@ -150,7 +150,11 @@ namespace Garribex.MilliKLoader
                 File.Move(dest, bak);
                 File.Copy(src, dest, true);
             } catch {
+                if (!File.Exists(dest) && File.Exists(bak)) {
+                    try { File.Move(bak, dest); } catch { }
+                }
                 WarningDialog.Show(tr("Unable to update milliK"), tr("Update Error"), WarningDialogButtons.OK, WarningDialogIcon.Exclamation, Localisation.Instance.strings);
+                return;
             }
             src = externalFolder + "\\MilliKControls.dll";
             dest = milliKFolder + "\\MilliKControls.dll";
@@ -161,6 +165,9 @@ namespace Garribex.MilliKLoader
                     File.Move(dest, bak);
                     File.Copy(src, dest, true);
                 } catch {
+                    if (!File.Exists(dest) && File.Exists(bak)) {
+                        try { File.Move(bak, dest); } catch { }
+                    }
                     WarningDialog.Show(tr("Unable to update milliK control library"), tr("Update Error"), WarningDialogButtons.OK, WarningDialogIcon.Exclamation, Localisation.Instance.strings);
                 }
             }
@@ -173,6 +180,9 @@ namespace Garribex.MilliKLoader
                     File.Move(dest, bak);
                     File.Copy(src, dest, true);
                 } catch {
+                    if (!File.Exists(dest) && File.Exists(bak)) {
+                        try { File.Move(bak, dest); } catch { }
+                    }
                     WarningDialog.Show(tr("Unable to update milliK Modbus library"), tr("Update Error"), WarningDialogButtons.OK, WarningDialogIcon.Exclamation, Localisation.Instance.strings);
                 }
             }
