@@ -189,7 +189,8 @@ namespace Garribex.MilliK.Conversion
 				// 0.
 				if(!TemperatureInReferenceRange(coldJunctionTemperature, out referenceRangeIndex))
 					return double.NaN;
-				measurement -= ReferenceEquation(referenceCoefficients[referenceRangeIndex], coldJunctionTemperature);
+				TemperatureInRange(coldJunctionTemperature, out referenceRangeIndex);
+				measurement -= ConversionEquation(rangeCoefficients[referenceRangeIndex], coldJunctionTemperature);
 			}
 
 			return measurement;

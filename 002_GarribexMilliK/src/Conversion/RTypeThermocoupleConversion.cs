@@ -190,7 +190,8 @@ namespace Garribex.MilliK.Conversion
                     // than an uncompensated value.
                     return double.NaN;
                 }
-                double coldJunction = ColdJunctionEquation( referenceCoefficients[ referenceIndex ], coldJunctionTemperature );
+                TemperatureInRange( coldJunctionTemperature, out referenceIndex );
+                double coldJunction = ConversionEquation( rangeCoefficients[ referenceIndex ], coldJunctionTemperature );
                 measurement -= coldJunction;
             }
             return measurement;

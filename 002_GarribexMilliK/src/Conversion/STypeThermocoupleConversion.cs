@@ -218,7 +218,8 @@ namespace Garribex.MilliK.Conversion
             {
                 if (!TemperatureInReferenceRange(coldJunctionTemperature, out index))
                     return double.NaN;
-                measurement -= ColdJunctionEquation(referenceCoefficients[index], coldJunctionTemperature);
+                TemperatureInRange(coldJunctionTemperature, out index);
+                measurement -= ConversionEquation(rangeCoefficients[index], coldJunctionTemperature);
             }
 
             

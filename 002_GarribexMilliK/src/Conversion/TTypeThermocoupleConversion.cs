@@ -178,7 +178,8 @@ namespace Garribex.MilliK.Conversion
                     // NaN signals a cold junction temperature outside both reference ranges.
                     return double.NaN;
                 }
-                measurement -= this.ColdJunctionEquation(this.referenceCoefficients[emfRange], this.coldJunctionTemperature);
+                this.TemperatureInRange(this.coldJunctionTemperature, out emfRange);
+                measurement -= this.ConversionEquation(this.rangeCoefficients[emfRange], this.coldJunctionTemperature);
             }
 
             return measurement;
