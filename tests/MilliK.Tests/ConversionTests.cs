@@ -125,7 +125,7 @@ namespace Garribex.MilliK.Tests
             AssertClose(temperature, conversion.ToTemperature(volts), 1e-8);
         }
 
-        // ---------------------------------------------------------------- Section 9 slips
+        // ---------------------------------------------------------------- Slips in the conversions
 
         [Fact]
         public void AuPtDeviationIsAddedInMillivolts()

@@ -175,7 +175,7 @@ namespace Garribex.MilliK.Tests
             }
         }
 
-        // Job 1: MainForm's start-up with no milliK.xml, answering the load question with Yes (a
+        // MainForm's start-up with no milliK.xml, answering the load question with Yes (a
         // backup holding statistics count 7) or No (defaults), on a calibrated or uncalibrated
         // instrument; the identity string of the stand-in is split into the start screen's fields.
         [Theory]
@@ -253,7 +253,7 @@ namespace Garribex.MilliK.Tests
             }
         }
 
-        // Job 2: channel 1 (Pt100, IEC 60751, °C) read by the acquisition thread and shown by
+        // channel 1 (Pt100, IEC 60751, °C) read by the acquisition thread and shown by
         // MainForm on the Graph and Numeric panels; Clear Graph and Clear Statistics.
         [Fact]
         public void ReadingsFollowTheInputOnGraphAndNumericAndClearGraphAndStatisticsClearThem()
@@ -295,7 +295,7 @@ namespace Garribex.MilliK.Tests
             }
         }
 
-        // Job 3: Set Scales on the Graph panel with Manual limits typed on the number pad.
+        // Set Scales on the Graph panel with Manual limits typed on the number pad.
         [Theory]
         [InlineData(50.0, 50.0, "The minimum and maximum can not be the same")]
         [InlineData(60.0, 40.0, "The minimum can not be greater than the maximum")]
@@ -361,7 +361,7 @@ namespace Garribex.MilliK.Tests
             }
         }
 
-        // Job 4: channel 1's settings changed on the Settings panel as the arrow keys do; each
+        // channel 1's settings changed on the Settings panel as the arrow keys do; each
         // change is saved, read back at the next start and used by the next reading.
         [Fact]
         public void ChannelSettingsAreSavedKeptAfterARestartAndUsedByTheNextReadings()
