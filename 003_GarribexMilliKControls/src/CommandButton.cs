@@ -75,11 +75,11 @@ namespace Garribex.MilliKControls
             if (Focused && reverseOnFocus)
             {    
                 // Focus rectangle gets drawn around the focused control.
-                Pen pen2 = new Pen(Color.Black);
+                Pen focusPen = new Pen(Color.Black);
                 Rectangle s = new Rectangle(r.Left, r.Top, r.Width, r.Height);
                 s.Inflate(allowance, allowance);
-                g.DrawRectangle(pen2, s);                                
-                pen2.Dispose();                
+                g.DrawRectangle(focusPen, s);                                
+                focusPen.Dispose();                
             }
     
             SizeF size = g.MeasureString(this.Text, Font);

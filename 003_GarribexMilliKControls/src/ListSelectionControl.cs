@@ -91,63 +91,63 @@ namespace Garribex.MilliKControls
 
         protected override void OnPaint(System.Windows.Forms.PaintEventArgs pe)
         {
-            Font font1 = new Font("Symbol", 12f, FontStyle.Regular);
+            Font symbolFont = new Font("Symbol", 12f, FontStyle.Regular);
             if (this.items != null)
             {
                 Array.Clear(this.itemBounds, 0, this.itemBounds.Length);
-                StringFormat format1 = new StringFormat();
-                format1.Alignment = StringAlignment.Center;
+                StringFormat centerFormat = new StringFormat();
+                centerFormat.Alignment = StringAlignment.Center;
                 Graphics graphics = pe.Graphics;
-                Pen pen1 = new Pen(System.Drawing.Color.DarkGray, 2f);
-                Brush brush1 = new SolidBrush(this.ForeColor);
-                Brush brush2 = new SolidBrush(this.BackColor);
-                graphics.DrawRectangle(pen1, 1, 1, base.Width - 3, base.Height - 3);
+                Pen borderPen = new Pen(System.Drawing.Color.DarkGray, 2f);
+                Brush foreColorBrush = new SolidBrush(this.ForeColor);
+                Brush backColorBrush = new SolidBrush(this.BackColor);
+                graphics.DrawRectangle(borderPen, 1, 1, base.Width - 3, base.Height - 3);
                 Rectangle rect = new Rectangle(3, 3, base.Width - 6, base.Height - 6);
-                // Rows that fit inside the 3-pixel border. The centre row num2 holds the
-                // selection.
-                int num = rect.Height / 20;
-                int num2 = num / 2;
-                // num3 is the first entry shown, num4 the first row that shows an entry, and num6
-                // the last such row. For example, with 7 rows, 3 items and the selection at 0:
-                // num2=3, num3=0, num4=3, num5=2, num6=5, so rows 3 to 5 show entries 0 to 2.
-                int num3 = Math.Max(0, this.selectedIndex - num2);
-                int num4 = Math.Max(0, num2 - (this.selectedIndex - num3));
-                int num5 = Math.Min(this.selectedIndex + ((num - (num2 + 1))), this.items.Length - 1);
-                int num6 = Math.Min(num2 + (num5 - this.selectedIndex), num);
-                int num7 = num3;
-                for (int i = 0; i < num; i++)
+                // Rows that fit inside the 3-pixel border. The centre row holds the selection.
+                int rowCount = rect.Height / 20;
+                int centerRow = rowCount / 2;
+                // firstItemIndex is the first entry shown, firstItemRow the first row that shows
+                // an entry, and lastItemRow the last such row. For example, with 7 rows, 3 items
+                // and the selection at 0: centerRow=3, firstItemIndex=0, firstItemRow=3,
+                // lastItemIndex=2, lastItemRow=5, so rows 3 to 5 show entries 0 to 2.
+                int firstItemIndex = Math.Max(0, this.selectedIndex - centerRow);
+                int firstItemRow = Math.Max(0, centerRow - (this.selectedIndex - firstItemIndex));
+                int lastItemIndex = Math.Min(this.selectedIndex + ((rowCount - (centerRow + 1))), this.items.Length - 1);
+                int lastItemRow = Math.Min(centerRow + (lastItemIndex - this.selectedIndex), rowCount);
+                int itemIndex = firstItemIndex;
+                for (int i = 0; i < rowCount; i++)
                 {
-                    Rectangle rectangle2 = new Rectangle(3, 3 + (i * 20), base.Width - 6, 20);
-                    if ((i < num4) || (i > num6))
+                    Rectangle rowBounds = new Rectangle(3, 3 + (i * 20), base.Width - 6, 20);
+                    if ((i < firstItemRow) || (i > lastItemRow))
                     {
-                        graphics.FillRectangle(brush2, rectangle2);
+                        graphics.FillRectangle(backColorBrush, rowBounds);
                         continue;
                     }
-                    string text = this.items[num7].ToString();
-                    Font font2 = text.StartsWith(">") ? font1 : this.Font;
+                    string text = this.items[itemIndex].ToString();
+                    Font itemFont = text.StartsWith(">") ? symbolFont : this.Font;
                     if (text.StartsWith(">"))
                     {
                         text = text.Substring(1);
                     }
-                    if (i == num2)
+                    if (i == centerRow)
                     {
-                        graphics.FillRectangle(brush1, rectangle2);
-                        graphics.DrawString(text, font2, brush2, rectangle2, format1);
+                        graphics.FillRectangle(foreColorBrush, rowBounds);
+                        graphics.DrawString(text, itemFont, backColorBrush, rowBounds, centerFormat);
                         // Records where each entry was drawn, for OnMouseDown.
-                        this.itemBounds[num7] = rectangle2;
-                        num7++;
+                        this.itemBounds[itemIndex] = rowBounds;
+                        itemIndex++;
                         continue;
                     }
-                    graphics.FillRectangle(brush2, rectangle2);
-                    graphics.DrawString(text, font2, brush1, rectangle2, format1);
-                    this.itemBounds[num7] = rectangle2;
-                    num7++;
+                    graphics.FillRectangle(backColorBrush, rowBounds);
+                    graphics.DrawString(text, itemFont, foreColorBrush, rowBounds, centerFormat);
+                    this.itemBounds[itemIndex] = rowBounds;
+                    itemIndex++;
                 }
-                font1.Dispose();
-                pen1.Dispose();
-                brush1.Dispose();
-                brush2.Dispose();
-                format1.Dispose();
+                symbolFont.Dispose();
+                borderPen.Dispose();
+                foreColorBrush.Dispose();
+                backColorBrush.Dispose();
+                centerFormat.Dispose();
             }
         }
 
@@ -155,15 +155,15 @@ namespace Garribex.MilliKControls
         {
             // A page is the number of 20-pixel rows inside the border, and the move is clamped to
             // the list ends.
-            int num = (base.Height - 6) / 20;
-            this.selectedIndex = Math.Max(0, this.selectedIndex - num);
+            int rowCount = (base.Height - 6) / 20;
+            this.selectedIndex = Math.Max(0, this.selectedIndex - rowCount);
             base.Invalidate();
         }
 
         public void PageDown()
         {
-            int num = (base.Height - 6) / 20;
-            this.selectedIndex = Math.Min(this.items.Length - 1, this.selectedIndex + num);
+            int rowCount = (base.Height - 6) / 20;
+            this.selectedIndex = Math.Min(this.items.Length - 1, this.selectedIndex + rowCount);
             base.Invalidate();
         }
 
@@ -229,7 +229,7 @@ namespace Garribex.MilliKControls
             }
             set
             {
-                int num = -1;
+                int foundIndex = -1;
                 if (this.items != null)
                 {
                     for (int i = this.items.GetLowerBound(0); i <= this.items.GetUpperBound(0); i++)
@@ -238,12 +238,12 @@ namespace Garribex.MilliKControls
                         // to -1.
                         if (this.items[i] == value)
                         {
-                            num = i;
+                            foundIndex = i;
                             break;
                         }
                     }
                 }
-                this.selectedIndex = num;
+                this.selectedIndex = foundIndex;
                 base.Invalidate();
             }
         }
