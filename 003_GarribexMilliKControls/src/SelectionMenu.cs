@@ -88,7 +88,7 @@ namespace Garribex.MilliKControls
         protected override void OnPaint(System.Windows.Forms.PaintEventArgs pe)
         {
             Graphics e = pe.Graphics;
-            Font font1 = new Font("Symbol", 11f, FontStyle.Regular);
+            Font symbolFont = new Font("Symbol", 11f, FontStyle.Regular);
             // Row height, column widths and itemsToDraw are recomputed on every paint, so font,
             // size or list changes take effect here.
             this.DoMeasure(e);
@@ -107,7 +107,7 @@ namespace Garribex.MilliKControls
                 e.DrawLine(penForeColour, this.labelWidth, this.gridTop, this.labelWidth, this.gridHeight);
             }
             SolidBrush foreBrush = new SolidBrush(this.ForeColor);
-            SolidBrush brush3 = new SolidBrush(this.BackColor);
+            SolidBrush backBrush = new SolidBrush(this.BackColor);
             // A selection scrolled above the view is not highlighted. A selection below the view
             // would be drawn outside the grid.
             if ((this.selectedIndex != -1) && (this.selectedIndex >= this.startIndex))
@@ -121,7 +121,7 @@ namespace Garribex.MilliKControls
                 {
                     x = this.labelWidth;
                 }
-                int num3 = (this.selectedIndex - this.startIndex) * this.itemHeight;
+                int highlightY = (this.selectedIndex - this.startIndex) * this.itemHeight;
                 int width = 0;
                 if (this.editLabels)
                 {
@@ -131,136 +131,136 @@ namespace Garribex.MilliKControls
                 {
                     width = this.textWidth;
                 }
-                Rectangle rectangle2 = new Rectangle(x, num3, width, this.itemHeight);
-                e.FillRectangle(foreBrush, rectangle2);
+                Rectangle highlightRect = new Rectangle(x, highlightY, width, this.itemHeight);
+                e.FillRectangle(foreBrush, highlightRect);
             }
-            StringFormat format1 = new StringFormat();
+            StringFormat textFormat = new StringFormat();
             Brush nonSelectedItemBrush = new SolidBrush(System.Drawing.Color.Black);
-            Brush brush5 = null;
-            Brush brush6 = null;
+            Brush customLabelBrush = null;
+            Brush customItemBrush = null;
             switch (this.labelAlignment)
             {
                 case System.Drawing.ContentAlignment.TopLeft:
                 {
-                    format1.Alignment = StringAlignment.Near;
+                    textFormat.Alignment = StringAlignment.Near;
                     break;
                 }
                 case System.Drawing.ContentAlignment.TopCenter:
                 {
-                    format1.Alignment = StringAlignment.Center;
+                    textFormat.Alignment = StringAlignment.Center;
                     break;
                 }
                 case System.Drawing.ContentAlignment.TopRight:
                 {
-                    format1.Alignment = StringAlignment.Far;
+                    textFormat.Alignment = StringAlignment.Far;
                     break;
                 }
             }
-            int num5 = Math.Min(this.itemsToDraw, this.labels.Count);
-            for (int j = 0; j < num5; j++)
+            int rowsToDraw = Math.Min(this.itemsToDraw, this.labels.Count);
+            for (int j = 0; j < rowsToDraw; j++)
             {
-                int num8 = j * this.itemHeight;
+                int labelY = j * this.itemHeight;
                 int index = this.startIndex + j;
                 // Labels are drawn black while they cannot be selected. In edit mode they use the
                 // fore colour, and the selected label uses the back colour so it shows against the
                 // highlight.
-                Brush brush7 = !this.editLabels ? nonSelectedItemBrush : (((index != this.selectedIndex) || (this.selectedSide != 0)) ? foreBrush : brush3);
+                Brush labelBrush = !this.editLabels ? nonSelectedItemBrush : (((index != this.selectedIndex) || (this.selectedSide != 0)) ? foreBrush : backBrush);
                 string text = (index < this.labels.Count) ? this.labels[index] : "";
                 // The handler may replace the text and colour. A new brush is created only when
                 // the colour changes, and it is disposed at the end of the paint.
                 if (this.FormatItem != null)
                 {
-                    Brush brush8 = brush7;
-                    FormatItemEventArgs args1 = new FormatItemEventArgs(index, 0, text, ((SolidBrush) brush8).Color);
+                    Brush defaultLabelBrush = labelBrush;
+                    FormatItemEventArgs args1 = new FormatItemEventArgs(index, 0, text, ((SolidBrush) defaultLabelBrush).Color);
                     this.FormatItem(this, args1);
                     text = args1.Text;
-                    if (args1.ForegroundColour != ((SolidBrush) brush8).Color)
+                    if (args1.ForegroundColour != ((SolidBrush) defaultLabelBrush).Color)
                     {
-                        // Only the last replacement brush is kept in brush5 for disposal. Brushes
-                        // created for earlier rows are not disposed here.
-                        brush7 = brush5 = new SolidBrush(args1.ForegroundColour);
+                        // Only the last replacement brush is kept in customLabelBrush for disposal.
+                        // Brushes created for earlier rows are not disposed here.
+                        labelBrush = customLabelBrush = new SolidBrush(args1.ForegroundColour);
                     }
                 }
                 // A leading ">" means the rest of the text is drawn in the Symbol font. The
                 // rectangle is nudged up 2 pixels for that font.
                 if (text.StartsWith(">"))
                 {
-                    RectangleF ef1 = new RectangleF(4f, (float) (num8 - 2), (float) (this.labelWidth - 8), (float) this.itemHeight);
-                    e.DrawString(text.Substring(1), font1, brush7, ef1);
+                    RectangleF symbolLabelBounds = new RectangleF(4f, (float) (labelY - 2), (float) (this.labelWidth - 8), (float) this.itemHeight);
+                    e.DrawString(text.Substring(1), symbolFont, labelBrush, symbolLabelBounds);
                 }
                 else
                 {
-                    RectangleF ef2 = new RectangleF(4f, (float) num8, (float) (this.labelWidth - 8), (float) this.itemHeight);
-                    e.DrawString(text, this.Font, brush7, ef2, format1);
+                    RectangleF labelBounds = new RectangleF(4f, (float) labelY, (float) (this.labelWidth - 8), (float) this.itemHeight);
+                    e.DrawString(text, this.Font, labelBrush, labelBounds, textFormat);
                 }
             }
             switch (this.itemAlignment)
             {
                 case System.Drawing.ContentAlignment.TopLeft:
                 {
-                    format1.Alignment = StringAlignment.Near;
+                    textFormat.Alignment = StringAlignment.Near;
                     break;
                 }
                 case System.Drawing.ContentAlignment.TopCenter:
                 {
-                    format1.Alignment = StringAlignment.Center;
+                    textFormat.Alignment = StringAlignment.Center;
                     break;
                 }
                 case System.Drawing.ContentAlignment.TopRight:
                 {
-                    format1.Alignment = StringAlignment.Far;
+                    textFormat.Alignment = StringAlignment.Far;
                     break;
                 }
             }
             // Vertical centring applies to the item column only. It is set after the labels have
             // been drawn.
-            format1.LineAlignment = StringAlignment.Center;
-            num5 = Math.Min(this.itemsToDraw, this.items.Count);
-            for (int k = 0; k < num5; k++)
+            textFormat.LineAlignment = StringAlignment.Center;
+            rowsToDraw = Math.Min(this.itemsToDraw, this.items.Count);
+            for (int k = 0; k < rowsToDraw; k++)
             {
-                int num10 = k * this.itemHeight;
-                int num11 = this.startIndex + k;
-                Brush brush9 = (num11 == this.selectedIndex) && (this.selectedSide == 1) ? brush3 : foreBrush;
-                string text2 = (num11 < this.items.Count) ? this.items[num11] : "";
+                int itemY = k * this.itemHeight;
+                int itemIndex = this.startIndex + k;
+                Brush itemBrush = (itemIndex == this.selectedIndex) && (this.selectedSide == 1) ? backBrush : foreBrush;
+                string itemText = (itemIndex < this.items.Count) ? this.items[itemIndex] : "";
                 // A null entry in Items is drawn as an empty cell rather than throwing.
-                if (text2 == null)
+                if (itemText == null)
                 {
-                    text2 = "";
+                    itemText = "";
                 }
                 if (this.FormatItem != null)
                 {
-                    Brush brush11 = brush9;
-                    FormatItemEventArgs args2 = new FormatItemEventArgs(num11, 1, text2, ((SolidBrush) brush11).Color);
+                    Brush defaultItemBrush = itemBrush;
+                    FormatItemEventArgs args2 = new FormatItemEventArgs(itemIndex, 1, itemText, ((SolidBrush) defaultItemBrush).Color);
                     this.FormatItem(this, args2);
-                    text2 = args2.Text;
-                    if (args2.ForegroundColour != ((SolidBrush) brush11).Color)
+                    itemText = args2.Text;
+                    if (args2.ForegroundColour != ((SolidBrush) defaultItemBrush).Color)
                     {
-                        brush9 = brush6 = new SolidBrush(args2.ForegroundColour);
+                        itemBrush = customItemBrush = new SolidBrush(args2.ForegroundColour);
                     }
                 }
-                if (text2.StartsWith(">"))
+                if (itemText.StartsWith(">"))
                 {
-                    RectangleF ef3 = new RectangleF((float) ((this.labelWidth + this.halfThickness) + 6), (float) (num10 - 1), (float) (this.textWidth - 12), (float) this.itemHeight);
-                    e.DrawString(text2.Substring(1), font1, brush9, ef3, format1);
+                    RectangleF symbolItemBounds = new RectangleF((float) ((this.labelWidth + this.halfThickness) + 6), (float) (itemY - 1), (float) (this.textWidth - 12), (float) this.itemHeight);
+                    e.DrawString(itemText.Substring(1), symbolFont, itemBrush, symbolItemBounds, textFormat);
                 }
                 else
                 {
-                    RectangleF ef4 = new RectangleF((float) ((this.labelWidth + this.halfThickness) + 6), (float) num10, (float) (this.textWidth - 12), (float) this.itemHeight);
-                    e.DrawString(text2, this.Font, brush9, ef4, format1);
+                    RectangleF itemBounds = new RectangleF((float) ((this.labelWidth + this.halfThickness) + 6), (float) itemY, (float) (this.textWidth - 12), (float) this.itemHeight);
+                    e.DrawString(itemText, this.Font, itemBrush, itemBounds, textFormat);
                 }
             }
-            font1.Dispose();
+            symbolFont.Dispose();
             penForeColour.Dispose();
             foreBrush.Dispose();
-            brush3.Dispose();
+            backBrush.Dispose();
             nonSelectedItemBrush.Dispose();
-            if (brush5 != null)
+            if (customLabelBrush != null)
             {
-                brush5.Dispose();
+                customLabelBrush.Dispose();
             }
-            if (brush6 != null)
+            if (customItemBrush != null)
             {
-                brush6.Dispose();
+                customItemBrush.Dispose();
             }
             base.OnPaint(pe);
         }
@@ -272,11 +272,11 @@ namespace Garribex.MilliKControls
         /// </summary>
         public void UpdateItem(int index)
         {
-            Font font1 = new Font("Symbol", 11f, FontStyle.Regular);
-            int num = index - this.startIndex;
-            if ((index < 0) || (num < 0) || (num >= this.itemsToDraw))
+            Font symbolFont = new Font("Symbol", 11f, FontStyle.Regular);
+            int visibleRow = index - this.startIndex;
+            if ((index < 0) || (visibleRow < 0) || (visibleRow >= this.itemsToDraw))
             {
-                font1.Dispose();
+                symbolFont.Dispose();
                 return;
             }
             using (Graphics graphics = base.CreateGraphics())
@@ -285,59 +285,59 @@ namespace Garribex.MilliKControls
                 Rectangle rect = new Rectangle(this.gridLeft, this.gridTop, this.gridWidth, this.gridHeight);
                 Pen penForeColour = new Pen(this.ForeColor, (float) this.lineThickness);
                 graphics.DrawRectangle(penForeColour, rect);
-                int y = num * this.itemHeight;
+                int y = visibleRow * this.itemHeight;
                 graphics.DrawLine(penForeColour, this.gridLeft, y, base.ClientRectangle.Right - this.lineThickness, y);
-                y = (num + 1) * this.itemHeight;
+                y = (visibleRow + 1) * this.itemHeight;
                 graphics.DrawLine(penForeColour, this.gridLeft, y, base.ClientRectangle.Right - this.lineThickness, y);
                 SolidBrush foreBrush = new SolidBrush(this.ForeColor);
                 SolidBrush backBrush = new SolidBrush(this.BackColor);
                 int x = this.editLabels ? ((this.selectedSide == 0) ? 0 : this.labelWidth) : this.labelWidth;
-                int num3 = num * this.itemHeight;
+                int highlightY = visibleRow * this.itemHeight;
                 int width = this.editLabels ? ((this.selectedSide == 0) ? this.labelWidth : this.textWidth) : this.textWidth;
-                Rectangle rectangle2 = new Rectangle(x, num3, width, this.itemHeight);
+                Rectangle highlightRect = new Rectangle(x, highlightY, width, this.itemHeight);
                 // The highlight block is filled in the fore colour for the selected row, or in the
                 // back colour otherwise, to erase any earlier highlight.
                 if (this.selectedIndex == index)
                 {
-                    graphics.FillRectangle(foreBrush, rectangle2);
+                    graphics.FillRectangle(foreBrush, highlightRect);
                 }
                 else
                 {
-                    graphics.FillRectangle(backBrush, rectangle2);
+                    graphics.FillRectangle(backBrush, highlightRect);
                 }
-                StringFormat format1 = new StringFormat();
-                Brush brush5 = new SolidBrush(System.Drawing.Color.Black);
+                StringFormat textFormat = new StringFormat();
+                Brush blackBrush = new SolidBrush(System.Drawing.Color.Black);
                 if (index < this.labels.Count)
                 {
                     switch (this.labelAlignment)
                     {
                         case System.Drawing.ContentAlignment.TopLeft:
                         {
-                            format1.Alignment = StringAlignment.Near;
+                            textFormat.Alignment = StringAlignment.Near;
                             break;
                         }
                         case System.Drawing.ContentAlignment.TopCenter:
                         {
-                            format1.Alignment = StringAlignment.Center;
+                            textFormat.Alignment = StringAlignment.Center;
                             break;
                         }
                         case System.Drawing.ContentAlignment.TopRight:
                         {
-                            format1.Alignment = StringAlignment.Far;
+                            textFormat.Alignment = StringAlignment.Far;
                             break;
                         }
                     }
-                    int num5 = num * this.itemHeight;
-                    Brush brush6 = this.editLabels ? (((index == this.selectedIndex) && (this.selectedSide == 0)) ? backBrush : foreBrush) : brush5;
+                    int labelY = visibleRow * this.itemHeight;
+                    Brush labelBrush = this.editLabels ? (((index == this.selectedIndex) && (this.selectedSide == 0)) ? backBrush : foreBrush) : blackBrush;
                     if (this.labels[index].StartsWith(">"))
                     {
-                        RectangleF ef = new RectangleF(4f, (float) (num5 - 2), (float) (this.labelWidth - 8), (float) this.itemHeight);
-                        graphics.DrawString(this.labels[index].Substring(1), font1, brush6, ef, format1);
+                        RectangleF symbolLabelBounds = new RectangleF(4f, (float) (labelY - 2), (float) (this.labelWidth - 8), (float) this.itemHeight);
+                        graphics.DrawString(this.labels[index].Substring(1), symbolFont, labelBrush, symbolLabelBounds, textFormat);
                     }
                     else
                     {
-                        RectangleF ef2 = new RectangleF(4f, (float) num5, (float) (this.labelWidth - 8), (float) this.itemHeight);
-                        graphics.DrawString(this.labels[index], this.Font, brush6, ef2, format1);
+                        RectangleF labelBounds = new RectangleF(4f, (float) labelY, (float) (this.labelWidth - 8), (float) this.itemHeight);
+                        graphics.DrawString(this.labels[index], this.Font, labelBrush, labelBounds, textFormat);
                     }
                 }
                 if (index < this.items.Count)
@@ -346,38 +346,38 @@ namespace Garribex.MilliKControls
                     {
                         case System.Drawing.ContentAlignment.TopLeft:
                         {
-                            format1.Alignment = StringAlignment.Near;
+                            textFormat.Alignment = StringAlignment.Near;
                             break;
                         }
                         case System.Drawing.ContentAlignment.TopCenter:
                         {
-                            format1.Alignment = StringAlignment.Center;
+                            textFormat.Alignment = StringAlignment.Center;
                             break;
                         }
                         case System.Drawing.ContentAlignment.TopRight:
                         {
-                            format1.Alignment = StringAlignment.Far;
+                            textFormat.Alignment = StringAlignment.Far;
                             break;
                         }
                     }
-                    format1.LineAlignment = StringAlignment.Center;
-                    int num6 = num * this.itemHeight;
-                    Brush brush7 = (index == this.selectedIndex) && (this.selectedSide == 1) ? backBrush : foreBrush;
+                    textFormat.LineAlignment = StringAlignment.Center;
+                    int itemY = visibleRow * this.itemHeight;
+                    Brush itemBrush = (index == this.selectedIndex) && (this.selectedSide == 1) ? backBrush : foreBrush;
                     string itemText = this.items[index] ?? "";
                     if (itemText.StartsWith(">"))
                     {
-                        RectangleF ef3 = new RectangleF((float) ((this.labelWidth + this.halfThickness) + 4), (float) (num6 - 1), (float) (this.textWidth - 8), (float) this.itemHeight);
-                        graphics.DrawString(itemText.Substring(1), font1, brush7, ef3, format1);
+                        RectangleF symbolItemBounds = new RectangleF((float) ((this.labelWidth + this.halfThickness) + 4), (float) (itemY - 1), (float) (this.textWidth - 8), (float) this.itemHeight);
+                        graphics.DrawString(itemText.Substring(1), symbolFont, itemBrush, symbolItemBounds, textFormat);
                     }
                     else
                     {
-                        RectangleF ef4 = new RectangleF((float) ((this.labelWidth + this.halfThickness) + 4), (float) num6, (float) (this.textWidth - 8), (float) this.itemHeight);
-                        graphics.DrawString(itemText, this.Font, brush7, ef4, format1);
+                        RectangleF itemBounds = new RectangleF((float) ((this.labelWidth + this.halfThickness) + 4), (float) itemY, (float) (this.textWidth - 8), (float) this.itemHeight);
+                        graphics.DrawString(itemText, this.Font, itemBrush, itemBounds, textFormat);
                     }
                 }
-                font1.Dispose();
+                symbolFont.Dispose();
                 penForeColour.Dispose();
-                brush5.Dispose();
+                blackBrush.Dispose();
                 foreBrush.Dispose();
                 backBrush.Dispose();
             }
@@ -389,15 +389,15 @@ namespace Garribex.MilliKControls
         /// </summary>
         public void DoMeasure(Graphics g)
         {
-            SizeF ef1 = g.MeasureString("ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz", this.Font);
+            SizeF textSize = g.MeasureString("ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz", this.Font);
             // The row height is the font height plus one line thickness, rounded. For example, a
             // height of 15.3 with thickness 1 gives (int)(16.8) = 16.
-            this.itemHeight = (int) ((ef1.Height + this.lineThickness) + 0.5);
+            this.itemHeight = (int) ((textSize.Height + this.lineThickness) + 0.5);
             this.maxLabelWidth = 0;
             foreach (string str in this.labels)
             {
-                ef1 = g.MeasureString(str, this.Font);
-                this.maxLabelWidth = Math.Max(this.maxLabelWidth, (int) ef1.Width);
+                textSize = g.MeasureString(str, this.Font);
+                this.maxLabelWidth = Math.Max(this.maxLabelWidth, (int) textSize.Width);
             }
             // Adds 10 pixels of padding, then applies MinimumLabelWidth as a floor.
             this.maxLabelWidth += 10;
@@ -524,16 +524,16 @@ namespace Garribex.MilliKControls
         private int ItemUnderMouse()
         {
             Point pt = base.PointToClient(System.Windows.Forms.Control.MousePosition);
-            int num = this.lineThickness / 2;
+            int halfLineThickness = this.lineThickness / 2;
             // Maps the mouse Y position to an entry by subtracting half the line thickness and
             // dividing by the row height. For example, Y=37, thickness 1 and rows of 16 give
             // startIndex + 2.
-            int num2 = this.startIndex + ((pt.Y - num) / this.itemHeight);
-            if ((num2 < 0) || (num2 >= this.items.Count))
+            int itemIndex = this.startIndex + ((pt.Y - halfLineThickness) / this.itemHeight);
+            if ((itemIndex < 0) || (itemIndex >= this.items.Count))
             {
-                num2 = -1;
+                itemIndex = -1;
             }
-            return num2;
+            return itemIndex;
         }
 
         private void SelectionChanged()
@@ -557,28 +557,28 @@ namespace Garribex.MilliKControls
         /// </summary>
         private void OnClick(object sender, EventArgs e)
         {
-            int num = this.selectedIndex;
-            int num2 = this.ItemUnderMouse();
-            if (num2 != num)
+            int previousIndex = this.selectedIndex;
+            int clickedIndex = this.ItemUnderMouse();
+            if (clickedIndex != previousIndex)
             {
-                this.SelectedIndex = num2;
+                this.SelectedIndex = clickedIndex;
                 base.Focus();
                 this.mouseRightKeyEmulation = false;
                 // The walk stops when it returns to this menu, so a circular chain does not loop
                 // forever.
-                for (SelectionMenu menu = this.previousSelectionMenu; (menu != null) && (menu != this); menu = menu.PreviousSelectionMenu)
+                for (SelectionMenu previousMenu = this.previousSelectionMenu; (previousMenu != null) && (previousMenu != this); previousMenu = previousMenu.PreviousSelectionMenu)
                 {
-                    menu.SelectedIndex = -1;
+                    previousMenu.SelectedIndex = -1;
                 }
-                for (SelectionMenu menu2 = this.nextSelectionMenu; menu2 != null; menu2 = menu2.NextSelectionMenu)
+                for (SelectionMenu nextMenu = this.nextSelectionMenu; nextMenu != null; nextMenu = nextMenu.NextSelectionMenu)
                 {
-                    if (menu2 == this)
+                    if (nextMenu == this)
                     {
                         break;
                     }
                     // Clearing through the property also resets SelectedItem and repaints the
                     // other menu.
-                    menu2.SelectedIndex = -1;
+                    nextMenu.SelectedIndex = -1;
                 }
             }
             else
