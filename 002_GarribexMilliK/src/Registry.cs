@@ -125,7 +125,7 @@ namespace Garribex.MilliK
             // if the Registry.read succeeded
             if (lret == 0)
             {
-                System.Text.ASCIIEncoding JEncoding;
+                System.Text.ASCIIEncoding encoding;
 
                 switch (type)
                 {
@@ -136,11 +136,11 @@ namespace Garribex.MilliK
                         }
                     case REG_MULTI_SZ:
                         {
-                            JEncoding = new ASCIIEncoding();
+                            encoding = new ASCIIEncoding();
                             // arraySize now holds the byte length the read reported, so only those
                             // bytes are decoded. Each zero byte becomes '\0' and is stripped on
                             // the next line. For example, bytes 41 00 42 00 00 00 read as "AB".
-                            value = new string(JEncoding.GetChars(pData, 0, arraySize));
+                            value = new string(encoding.GetChars(pData, 0, arraySize));
                             value = value.Replace("\0", "");
                             break;
                         }
@@ -184,8 +184,8 @@ namespace Garribex.MilliK
             {
                 translatedString += value[i] + "\0";
             }
-            System.Text.ASCIIEncoding JEncoding = new ASCIIEncoding();
-            byte[] pData = JEncoding.GetBytes(translatedString);
+            System.Text.ASCIIEncoding encoding = new ASCIIEncoding();
+            byte[] pData = encoding.GetBytes(translatedString);
             Int32 type = REG_MULTI_SZ;
             Int32 arraySize = pData.Length;
             return (RegSetValueEx(handle, name, 0, type, pData, arraySize) == 0);

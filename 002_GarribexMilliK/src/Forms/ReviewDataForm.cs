@@ -490,8 +490,8 @@ namespace Garribex.MilliK.Forms
                 string name = _dataHolder.Channels[r];
                 // The name is cut at its first space, and the space is kept in the abbreviated
                 // name. A channel name without a space is shown whole.
-                int dash = name.IndexOf(' ');
-                string abbreviatedName = dash < 0 ? name : name.Substring(dash);
+                int firstSpace = name.IndexOf(' ');
+                string abbreviatedName = firstSpace < 0 ? name : name.Substring(firstSpace);
                 allChannelsView[r, 0] = abbreviatedName;
                 allChannelsView[r, 2] = _dataHolder.Units[r];
                 allChannelsView[r, 3] = FormatValue(_dataHolder.Means[r], _dataHolder.DecimalPlaces[r], FormatType.Statistic);
@@ -812,8 +812,8 @@ namespace Garribex.MilliK.Forms
                             {
                                 int r = c - start;
                                 string name = _dataHolder.Channels[c];
-                                int dash = name.IndexOf(' ');
-                                string abbreviatedName = dash < 0 ? name : name.Substring(dash);
+                                int firstSpace = name.IndexOf(' ');
+                                string abbreviatedName = firstSpace < 0 ? name : name.Substring(firstSpace);
 
                                 allChannelsView[r, 0] = abbreviatedName;
                                 allChannelsView[r, 1] = FormatValue(entry.Values[c], _dataHolder.DecimalPlaces[c], FormatType.Reading);

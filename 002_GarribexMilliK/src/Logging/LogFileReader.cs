@@ -96,12 +96,12 @@ namespace Garribex.MilliK.Logging
 					if(startTime == DateTime.MinValue)
 						return null;
 
-					// Check if the file contains resistance data and setpoint data.
-					bool containsResistanceData = fields[1] == "Date and Time";
+					// Check if the file contains the date and time column and setpoint data.
+					bool containsDateAndTime = fields[1] == "Date and Time";
 					bool containsSetpointData = fields.Length > 2 && fields[1] == "Setpoint Temperature/°C";
 
 					// Extract the channel descriptions, units and decimal places.
-					int leaderElementCount = 1 + (containsResistanceData ? 1 : 0) + (containsSetpointData ? 4 : 0);
+					int leaderElementCount = 1 + (containsDateAndTime ? 1 : 0) + (containsSetpointData ? 4 : 0);
 					int totalElementCount = fields.Length - leaderElementCount;
 					string[] descriptions = new string[enabledFlags.Count(e => e)];
 					string[] unitCollection = new string[enabledFlags.Count(e => e)];
