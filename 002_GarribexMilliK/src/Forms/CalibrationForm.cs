@@ -1189,10 +1189,10 @@ namespace Garribex.MilliK.Forms
             catch
             {
             }
-            double readingAverage, readingPopulationStAvg;
+            double readingAverage, readingPopulationStdDev;
             // The mean and population standard deviation come from the kept readings only. The
             // dropped first sample does not count.
-            Statistics.CalculateStatistics(readings, readings.Count, out readingAverage, out readingPopulationStAvg);
+            Statistics.CalculateStatistics(readings, readings.Count, out readingAverage, out readingPopulationStdDev);
             double allowedStandardDeviation = 0;
             switch (range)
             {
@@ -1210,7 +1210,7 @@ namespace Garribex.MilliK.Forms
             }
             // The accepted spread is in reading units and depends on the range: 0.0005 for 115 Ω,
             // 0.001 for 460 Ω and 50 for 500 kΩ.
-            if (readingPopulationStAvg > allowedStandardDeviation)
+            if (readingPopulationStdDev > allowedStandardDeviation)
             {
 				WarningDialog.Show(tr("The standard deviation of the readings is too high."), tr("Calibration Failed"),
 					WarningDialogButtons.OK, WarningDialogIcon.Error, Localisation.Instance.strings);
@@ -1219,12 +1219,11 @@ namespace Garribex.MilliK.Forms
 				Wrapper.SetCalibrationResistanceGain(resistanceIndex, highMode, adjustmentOld, this.resistanceMenu.Items[1]);
 				return false;
             }
-            double readingAverageMicroOhm = readingAverage;
             // The new gain is standard / measured average. For example, a 100.02000 Ω standard
             // read as 100.00000 Ω gives 1.0002. Because the gain was 1 while sampling, the ratio
             // replaces the old factor rather than multiplying it.
-            double percentFinalOffset = standardResistance / readingAverageMicroOhm;
-            Wrapper.SetCalibrationResistanceGain(resistanceIndex, highMode, percentFinalOffset, this.resistanceMenu.Items[1]);
+            double newGain = standardResistance / readingAverage;
+            Wrapper.SetCalibrationResistanceGain(resistanceIndex, highMode, newGain, this.resistanceMenu.Items[1]);
             return true;    
         }
         
@@ -1283,10 +1282,10 @@ namespace Garribex.MilliK.Forms
 			catch
             {
             }
-            double readingAverage, readingPopulationStAvg;
-            Statistics.CalculateStatistics(readings, readings.Count, out readingAverage, out readingPopulationStAvg);
+            double readingAverage, readingPopulationStdDev;
+            Statistics.CalculateStatistics(readings, readings.Count, out readingAverage, out readingPopulationStdDev);
             // The accepted current spread is 0.002 in reading units.
-            if (readingPopulationStAvg > 0.002)
+            if (readingPopulationStdDev > 0.002)
             {
                 WarningDialog.Show(tr("The standard deviation of the readings is too high."), tr("Calibration Failed"),
                     WarningDialogButtons.OK, WarningDialogIcon.Error, Localisation.Instance.strings);
@@ -1294,11 +1293,10 @@ namespace Garribex.MilliK.Forms
                 this.ShowMenuPanel();
                 return;
             }
-			double readingAverageMilliAmp = readingAverage;
 			// As with resistance, the gain was set to 1 while sampling. For example, a 12.000 mA
 			// standard read as 11.988 gives about 1.001001.
-			double percentFinalOffset = standardCurrent / readingAverageMilliAmp;
-            Wrapper.SetCalibrationCurrentGain(percentFinalOffset, this.currentMenu.Items[1]);
+			double newGain = standardCurrent / readingAverage;
+            Wrapper.SetCalibrationCurrentGain(newGain, this.currentMenu.Items[1]);
             WarningDialog.Show(tr("Calibration Complete"), tr("Calibration Complete"),
                 WarningDialogButtons.OK, WarningDialogIcon.Information, Localisation.Instance.strings);
             this.ShowMenuPanel();
@@ -1356,10 +1354,10 @@ namespace Garribex.MilliK.Forms
                 this.ShowMenuPanel();
                 return;
             }
-            double readingAverage, readingPopulationStAvg;
-            Statistics.CalculateStatistics(readings, readings.Count, out readingAverage, out readingPopulationStAvg);
+            double readingAverage, readingPopulationStdDev;
+            Statistics.CalculateStatistics(readings, readings.Count, out readingAverage, out readingPopulationStdDev);
             // The accepted spread on the zero range is 0.0005 in reading units.
-            if (readingPopulationStAvg > 0.0005)
+            if (readingPopulationStdDev > 0.0005)
             {
                 WarningDialog.Show(tr("The standard deviation of the readings is too high."), tr("Calibration Failed"),
                     WarningDialogButtons.OK, WarningDialogIcon.Error, Localisation.Instance.strings);
@@ -1436,9 +1434,9 @@ namespace Garribex.MilliK.Forms
             catch
             {
             }
-            double readingAverage, readingPopulationStAvg;
-            Statistics.CalculateStatistics(readings, readings.Count, out readingAverage, out readingPopulationStAvg);
-            if (readingPopulationStAvg > 0.0005)
+            double readingAverage, readingPopulationStdDev;
+            Statistics.CalculateStatistics(readings, readings.Count, out readingAverage, out readingPopulationStdDev);
+            if (readingPopulationStdDev > 0.0005)
             {
                 WarningDialog.Show(tr("The standard deviation of the readings is too high."), tr("Calibration Failed"),
                     WarningDialogButtons.OK, WarningDialogIcon.Error, Localisation.Instance.strings);
@@ -1446,15 +1444,14 @@ namespace Garribex.MilliK.Forms
                 this.ShowMenuPanel();
                 return;
             }
-            double readingAverageMilliVolt = readingAverage;
             // The offset is read for the channel being calibrated, so the 0 mV calibration of that
             // channel feeds this gain.
             double zeroVoltageOffset = Wrapper.GetCalibrationVoltageOffset((byte)channel.ChannelNumber);
             // The new gain removes the stored zero offset from both the standard and the reading,
             // then rescales the gain that was active while sampling. For example, standard 100 mV,
             // offset 0, old gain 1.0 and average 99.9 mV give 100 × 1.0 / 99.9 ≈ 1.001001.
-            double percentOffset = (standardVoltage - zeroVoltageOffset) * adjustmentOld / (readingAverageMilliVolt - zeroVoltageOffset);
-            Wrapper.SetCalibrationVoltageGain(percentOffset, this.voltage115mVStandardsMenu.Items[1], this.voltage115mVStandardsMenu.Items[2]);
+            double newGain = (standardVoltage - zeroVoltageOffset) * adjustmentOld / (readingAverage - zeroVoltageOffset);
+            Wrapper.SetCalibrationVoltageGain(newGain, this.voltage115mVStandardsMenu.Items[1], this.voltage115mVStandardsMenu.Items[2]);
             WarningDialog.Show(tr("Calibration completed successfully"), tr("Calibration Completed"),
                 WarningDialogButtons.OK, WarningDialogIcon.Information, Localisation.Instance.strings);
             this.ShowMenuPanel();
@@ -1509,8 +1506,8 @@ namespace Garribex.MilliK.Forms
                 this.ShowMenuPanel();
                 return;
             }
-            double readingAverage, readingPopulationStAvg;
-            Statistics.CalculateStatistics(readings, readings.Count, out readingAverage, out readingPopulationStAvg);
+            double readingAverage, readingPopulationStdDev;
+            Statistics.CalculateStatistics(readings, readings.Count, out readingAverage, out readingPopulationStdDev);
             // The average is negated and scaled by 0.001 before conversion. For example, 2.5
             // becomes −0.0025, which is what ToTemperature receives.
             readingAverage *= -1;
@@ -1533,7 +1530,7 @@ namespace Garribex.MilliK.Forms
 
             // This deviation check runs after the conversion but before anything is stored, so a
             // noisy run leaves only the restored old offset.
-            if (readingPopulationStAvg > 0.2)
+            if (readingPopulationStdDev > 0.2)
             {
                 WarningDialog.Show(tr("The standard deviation of the readings is too high."), tr("Calibration Failed"),
                   WarningDialogButtons.OK, WarningDialogIcon.Error, Localisation.Instance.strings);
@@ -1558,10 +1555,10 @@ namespace Garribex.MilliK.Forms
             }
             // The stored offset is calculated minus instrument-supplied temperature. For example,
             // 25.30 calculated against 25.10 supplied gives 0.20.
-            double percentOffset = calculatedTemperature - suppliedTemperature;
+            double newOffset = calculatedTemperature - suppliedTemperature;
             // A false return is treated as the offset being out of range, and the old offset is
             // put back.
-            returnCode = Wrapper.SetCalibrationRjcOffset(channel.ChannelNumber, percentOffset, this.rjSelectionMenu2.Items[1],
+            returnCode = Wrapper.SetCalibrationRjcOffset(channel.ChannelNumber, newOffset, this.rjSelectionMenu2.Items[1],
                 this.rjSelectionMenu2.Items[2], this.rjSelectionMenu2.Items[3]);
             if (returnCode)
             {
