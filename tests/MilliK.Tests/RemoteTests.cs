@@ -27,6 +27,7 @@ namespace Garribex.MilliK.Tests
 
         public RemoteTests()
         {
+            Directory.CreateDirectory(DeviceDetails.MilliKFolder);
             _saved = _files.Select(f => File.Exists(f) ? File.ReadAllBytes(f) : null).ToArray();
             Environment.SetEnvironmentVariable("MILLIK_REMOTE_PORT", Port.ToString());
             Configuration.Instance.SetToDefault();

@@ -226,6 +226,7 @@ namespace Garribex.MilliK.Tests
 
             public DeviceFiles()
             {
+                Directory.CreateDirectory(DeviceDetails.MilliKFolder);
                 contents = paths.Select(p => File.Exists(p) ? File.ReadAllBytes(p) : null).ToArray();
             }
 
