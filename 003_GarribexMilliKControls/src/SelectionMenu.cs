@@ -93,7 +93,7 @@ namespace Garribex.MilliKControls
             // size or list changes take effect here.
             this.DoMeasure(e);
             Rectangle rect = new Rectangle(this.gridLeft, this.gridTop, this.gridWidth, this.gridHeight);
-            Pen penForeColour = new Pen(this.ForeColor, (float) this.lineThickness);
+            Pen penForeColour = new Pen(this.ForeColor, this.lineThickness);
             e.DrawRectangle(penForeColour, rect);
             // Only the interior separators are drawn, one fewer than the number of rows. The outer
             // rectangle already closes the top and bottom.
@@ -185,12 +185,12 @@ namespace Garribex.MilliKControls
                 // rectangle is nudged up 2 pixels for that font.
                 if (text.StartsWith(">"))
                 {
-                    RectangleF symbolLabelBounds = new RectangleF(4f, (float) (labelY - 2), (float) (this.labelWidth - 8), (float) this.itemHeight);
+                    RectangleF symbolLabelBounds = new RectangleF(4f, labelY - 2, this.labelWidth - 8, this.itemHeight);
                     e.DrawString(text.Substring(1), symbolFont, labelBrush, symbolLabelBounds);
                 }
                 else
                 {
-                    RectangleF labelBounds = new RectangleF(4f, (float) labelY, (float) (this.labelWidth - 8), (float) this.itemHeight);
+                    RectangleF labelBounds = new RectangleF(4f, labelY, this.labelWidth - 8, this.itemHeight);
                     e.DrawString(text, this.Font, labelBrush, labelBounds, textFormat);
                 }
             }
@@ -240,12 +240,12 @@ namespace Garribex.MilliKControls
                 }
                 if (itemText.StartsWith(">"))
                 {
-                    RectangleF symbolItemBounds = new RectangleF((float) ((this.labelWidth + this.halfThickness) + 6), (float) (itemY - 1), (float) (this.textWidth - 12), (float) this.itemHeight);
+                    RectangleF symbolItemBounds = new RectangleF((this.labelWidth + this.halfThickness) + 6, itemY - 1, this.textWidth - 12, this.itemHeight);
                     e.DrawString(itemText.Substring(1), symbolFont, itemBrush, symbolItemBounds, textFormat);
                 }
                 else
                 {
-                    RectangleF itemBounds = new RectangleF((float) ((this.labelWidth + this.halfThickness) + 6), (float) itemY, (float) (this.textWidth - 12), (float) this.itemHeight);
+                    RectangleF itemBounds = new RectangleF((this.labelWidth + this.halfThickness) + 6, itemY, this.textWidth - 12, this.itemHeight);
                     e.DrawString(itemText, this.Font, itemBrush, itemBounds, textFormat);
                 }
             }
@@ -283,7 +283,7 @@ namespace Garribex.MilliKControls
             {
                 this.DoMeasure(graphics);
                 Rectangle rect = new Rectangle(this.gridLeft, this.gridTop, this.gridWidth, this.gridHeight);
-                Pen penForeColour = new Pen(this.ForeColor, (float) this.lineThickness);
+                Pen penForeColour = new Pen(this.ForeColor, this.lineThickness);
                 graphics.DrawRectangle(penForeColour, rect);
                 int y = visibleRow * this.itemHeight;
                 graphics.DrawLine(penForeColour, this.gridLeft, y, base.ClientRectangle.Right - this.lineThickness, y);
@@ -331,12 +331,12 @@ namespace Garribex.MilliKControls
                     Brush labelBrush = this.editLabels ? (((index == this.selectedIndex) && (this.selectedSide == 0)) ? backBrush : foreBrush) : blackBrush;
                     if (this.labels[index].StartsWith(">"))
                     {
-                        RectangleF symbolLabelBounds = new RectangleF(4f, (float) (labelY - 2), (float) (this.labelWidth - 8), (float) this.itemHeight);
+                        RectangleF symbolLabelBounds = new RectangleF(4f, labelY - 2, this.labelWidth - 8, this.itemHeight);
                         graphics.DrawString(this.labels[index].Substring(1), symbolFont, labelBrush, symbolLabelBounds, textFormat);
                     }
                     else
                     {
-                        RectangleF labelBounds = new RectangleF(4f, (float) labelY, (float) (this.labelWidth - 8), (float) this.itemHeight);
+                        RectangleF labelBounds = new RectangleF(4f, labelY, this.labelWidth - 8, this.itemHeight);
                         graphics.DrawString(this.labels[index], this.Font, labelBrush, labelBounds, textFormat);
                     }
                 }
@@ -366,12 +366,12 @@ namespace Garribex.MilliKControls
                     string itemText = this.items[index] ?? "";
                     if (itemText.StartsWith(">"))
                     {
-                        RectangleF symbolItemBounds = new RectangleF((float) ((this.labelWidth + this.halfThickness) + 4), (float) (itemY - 1), (float) (this.textWidth - 8), (float) this.itemHeight);
+                        RectangleF symbolItemBounds = new RectangleF((this.labelWidth + this.halfThickness) + 4, itemY - 1, this.textWidth - 8, this.itemHeight);
                         graphics.DrawString(itemText.Substring(1), symbolFont, itemBrush, symbolItemBounds, textFormat);
                     }
                     else
                     {
-                        RectangleF itemBounds = new RectangleF((float) ((this.labelWidth + this.halfThickness) + 4), (float) itemY, (float) (this.textWidth - 8), (float) this.itemHeight);
+                        RectangleF itemBounds = new RectangleF((this.labelWidth + this.halfThickness) + 4, itemY, this.textWidth - 8, this.itemHeight);
                         graphics.DrawString(itemText, this.Font, itemBrush, itemBounds, textFormat);
                     }
                 }
