@@ -162,11 +162,8 @@ namespace Garribex.MilliK
             {
                 using (StreamReader sr = new StreamReader(fs))
                 {
-                    string readUserPassword = sr.ReadLine();
-                    readUserPassword = Decrypt(readUserPassword, xteaKey);
-
-                    string readCalibrationPassword = sr.ReadLine();
-                    readCalibrationPassword = Decrypt(readCalibrationPassword, xteaKey);
+                    string readUserPassword = Decrypt(sr.ReadLine(), xteaKey);
+                    string readCalibrationPassword = Decrypt(sr.ReadLine(), xteaKey);
 
                     userPassword = readUserPassword;
                     calibrationPassword = readCalibrationPassword;
