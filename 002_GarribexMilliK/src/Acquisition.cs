@@ -61,8 +61,10 @@ namespace Garribex.MilliK
         public void Start()
         {
             // Elapsed times in Measurement are counted from this point, so they restart each time
-            // Start is called; the clock is set before the thread can read it.
+            // Start is called; the clock is set, and a Stop still to come is cleared, before the
+            // thread can read them.
             _acquisitionStart = System.Diagnostics.Stopwatch.StartNew();
+            _stopping = false;
 
             Thread thread = new Thread(AcquisitionThread){Name = "Acquisition Thread"};
             thread.Start();
@@ -96,8 +98,6 @@ namespace Garribex.MilliK
 
         void AcquisitionThread()
         {
-            _stopping = false;
-
             double[] sum = new double[_configuration.Channels.Count];
             double[] raw = new double[_configuration.Channels.Count];
             int[] n = new int[_configuration.Channels.Count];

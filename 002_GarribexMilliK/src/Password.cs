@@ -150,8 +150,10 @@ namespace Garribex.MilliK
             {
                 using (StreamWriter sw = new StreamWriter(fs))
                 {
-                    sw.WriteLine(Encrypt(userPassword, xteaKey));
-                    sw.WriteLine(Encrypt(calibrationPassword, xteaKey));
+                    // A ciphertext char can be a carriage return or a line feed, which would split
+                    // its line: they are kept as \u010D and \u010A, chars a ciphertext never holds.
+                    sw.WriteLine(Encrypt(userPassword, xteaKey).Replace('\r', '\u010D').Replace('\n', '\u010A'));
+                    sw.WriteLine(Encrypt(calibrationPassword, xteaKey).Replace('\r', '\u010D').Replace('\n', '\u010A'));
                 }
             }
         }
@@ -162,8 +164,8 @@ namespace Garribex.MilliK
             {
                 using (StreamReader sr = new StreamReader(fs))
                 {
-                    string readUserPassword = Decrypt(sr.ReadLine(), xteaKey);
-                    string readCalibrationPassword = Decrypt(sr.ReadLine(), xteaKey);
+                    string readUserPassword = Decrypt(sr.ReadLine().Replace('\u010D', '\r').Replace('\u010A', '\n'), xteaKey);
+                    string readCalibrationPassword = Decrypt(sr.ReadLine().Replace('\u010D', '\r').Replace('\u010A', '\n'), xteaKey);
 
                     userPassword = readUserPassword;
                     calibrationPassword = readCalibrationPassword;

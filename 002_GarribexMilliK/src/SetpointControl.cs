@@ -77,6 +77,9 @@ namespace Garribex.MilliK
         {
             this.profile = temperatureProfile;
             this.profile.SetSchedule(DateTime.Now);
+            // Cleared before the thread starts, so a Stop that comes before its first statement
+            // is kept.
+            this.stopping = false;
             Thread thread = new Thread(new ThreadStart(SetpointThread));
             thread.Name = "Setpoint Thread";
             thread.Start();
@@ -102,7 +105,6 @@ namespace Garribex.MilliK
 
         private void SetpointThread()
         {
-            this.stopping = false;
             this.currentStep = -1;
             CalibrationBath bath = SerialInterface.Instance.Bath;
             this.currentSetpoint = bath.GetSetpointTemperature();

@@ -152,9 +152,7 @@ namespace Garribex.MilliKControls
                 // the check below then catches.
                 double dataMinimum = Double.PositiveInfinity;
                 double dataMaximum = Double.NegativeInfinity;
-                // The loop starts at index 1, so the first reading never takes part in the
-                // automatic minimum and maximum.
-                for (int i = 1; i < yData.Count; i++)
+                for (int i = 0; i < yData.Count; i++)
                 {
                     if (!Double.IsNaN(yData[i]))
                     {
@@ -178,9 +176,9 @@ namespace Garribex.MilliKControls
                 if (Math.Abs(yDataMin - yDataMax) < 1e-9 ||
                     Double.IsInfinity(yDataMin) || Double.IsPositiveInfinity(yDataMax))
                 {
-                    // Around zero a fixed band of -0.1 to 0.1 is used, since scaling zero by a
-                    // percentage would leave the range empty.
-                    if (Math.Abs(yDataMin - 0) < 1e-9)
+                    // Around zero, or with no usable value, a fixed band of -0.1 to 0.1 is used,
+                    // since scaling zero or an infinity by a percentage would leave no range.
+                    if (Math.Abs(yDataMin - 0) < 1e-9 || Double.IsInfinity(yDataMin))
                     {
                         yDataMax = 0.1;
                         yDataMin = -0.1;

@@ -163,6 +163,41 @@ namespace Garribex.MilliK.Tests
             }
         }
 
+        // Without the instrument (emulating) the passwords are kept in the program's own file: a
+        // changed user password and the calibration one (whose ciphertext holds a line feed) are
+        // both read back at the next start.
+        [Fact]
+        public void WhileEmulatingAChangedPasswordIsKeptInThePasswordsFileOverARestart()
+        {
+            Directory.CreateDirectory(DeviceDetails.MilliKFolder);
+            byte[] oldFile = File.Exists(DeviceDetails.PasswordPath) ? File.ReadAllBytes(DeviceDetails.PasswordPath) : null;
+            SerialInterface.Instance.IsEmulating = true;
+            try
+            {
+                using (ChangePasswordForm form = new ChangePasswordForm())
+                {
+                    Call(form, "OnExecuteCommand", form, new CommandEventArgs(0, ""));
+                    Set(form, "oldPassword", "1234");
+                    Set(form, "newPassword1", "9876");
+                    Set(form, "newPassword2", "9876");
+                    Assert.Equal(new[] { "Password changed successfully" }, Answering(() => Call(form, "OnKeyDown", form, new KeyEventArgs(Keys.F4))));
+                }
+
+                Password restarted = (Password)Activator.CreateInstance(typeof(Password), true);
+                Assert.True(restarted.IsValidUserPassword("9876"));
+                Assert.True(restarted.IsValidCalibrationPassword("5678"));
+            }
+            finally
+            {
+                SerialInterface.Instance.IsEmulating = false;
+                Password.Instance.ChangeUserPassword("9876", "1234");
+                if (oldFile == null)
+                    File.Delete(DeviceDetails.PasswordPath);
+                else
+                    File.WriteAllBytes(DeviceDetails.PasswordPath, oldFile);
+            }
+        }
+
         /// <summary>The channel CalibrationForm.CalibrateResistance sets up for the 115 ohm range.</summary>
         static Channel ResistanceChannel()
         {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -359,6 +360,40 @@ namespace Garribex.MilliK.Tests
                     Assert.Equal(maximum, config.GraphYScaleMaximum);
                 }
             }
+        }
+
+        // Automatic scales take in every reading, the first one too, so the line starts at the
+        // plot's left edge; a graph of failed (NaN) readings still draws.
+        [Fact]
+        public void AutomaticScalesTakeInTheFirstReadingAndAGraphOfFailedReadingsStillDraws()
+        {
+            using (Graph graph = new Graph { Size = new Size(400, 300), GraphScaleType = Graph.ScaleType.Automatic })
+            using (Bitmap bitmap = new Bitmap(400, 300))
+            using (Graphics surface = Graphics.FromImage(bitmap))
+            {
+                Action<double[]> paint = y =>
+                {
+                    graph.PlotData(Enumerable.Range(0, y.Length).Select(x => (double)x).ToList(), y.ToList());
+                    Call(graph, "OnPaint", new PaintEventArgs(surface, graph.ClientRectangle));
+                };
+
+                paint(new[] { 120.0, 140.0, 140.0 });
+                int lineStart = Enumerable.Range(0, 400).First(x => Enumerable.Range(0, 300).Any(y => bitmap.GetPixel(x, y).ToArgb() == Color.Blue.ToArgb()));
+                Assert.InRange(lineStart, 0, 100);
+
+                paint(new[] { double.NaN, double.NaN, double.NaN });
+            }
+        }
+
+        // A Stop that comes right after the Start, before the acquisition thread has begun,
+        // still ends the acquisition.
+        [Fact]
+        public void AStopRightAfterTheStartEndsTheAcquisition()
+        {
+            Acquisition.Instance.Start();
+            Acquisition.Instance.Stop();
+            System.Threading.Thread.Sleep(1000);
+            Assert.False(Acquisition.Instance.Running);
         }
 
         // channel 1's settings changed on the Settings panel as the arrow keys do; each

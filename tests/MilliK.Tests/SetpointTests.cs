@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Garribex.MilliK.Events;
 using Garribex.MilliK.Forms;
@@ -182,6 +183,22 @@ namespace Garribex.MilliK.Tests
             Assert.NotEmpty(seen.Skip(3));
             Assert.All(seen.Skip(3), s => Assert.Equal("Stopped 0/0 0 0 | Stopped", s));
             Assert.Equal(new[] { 30.0, 40.0, 25.0 }, standIn.Setpoints);
+        }
+
+        // A Stop that comes right after the Start, before the setpoint thread has begun, still
+        // stops the profile.
+        [Fact]
+        public void AStopRightAfterTheStartStopsTheProfile()
+        {
+            SetpointTemperatureProfile profile = Profile("test stop", SetpointTemperatureStart.Immediately, 30);
+            Task run = Task.Run(() =>
+            {
+                SetpointControl.Instance.Start(profile);
+                SetpointControl.Instance.Stop();
+            });
+
+            Assert.True(run.Wait(10000));
+            Assert.False(SetpointControl.Instance.Running);
         }
 
         // An "On Save" profile starts with Start Save on the Graph or the Numeric page and stops
