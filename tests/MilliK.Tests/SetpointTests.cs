@@ -4,7 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading.Tasks;
 using System.Windows.Forms;
 using Garribex.MilliK.Events;
 using Garribex.MilliK.Forms;
@@ -191,13 +190,14 @@ namespace Garribex.MilliK.Tests
         public void AStopRightAfterTheStartStopsTheProfile()
         {
             SetpointTemperatureProfile profile = Profile("test stop", SetpointTemperatureStart.Immediately, 30);
-            Task run = Task.Run(() =>
+            System.Threading.Thread run = new System.Threading.Thread(() =>
             {
                 SetpointControl.Instance.Start(profile);
                 SetpointControl.Instance.Stop();
             });
+            run.Start();
 
-            Assert.True(run.Wait(10000));
+            Assert.True(run.Join(10000));
             Assert.False(SetpointControl.Instance.Running);
         }
 
